@@ -111,7 +111,7 @@ public class Music {
     public void Play(bool loop = false) {
         // Disabled music still plays at volume 0, so unmuteMusic can make it audible without
         // restarting the track.
-        if (AudioManager.i.soundModel.getMusicState() == SoundModel.SoundState.Disabled)
+        if (AudioManager.i.soundModel.getMusicState() == SoundModel.SoundState.Mute)
         {
             _source.volume = 0;
         } else {
@@ -123,7 +123,7 @@ public class Music {
     }
 
     public void PlayDelayed(bool loop = false, float delay = 0.1f) {
-        if (AudioManager.i.soundModel.getMusicState() == SoundModel.SoundState.Disabled)
+        if (AudioManager.i.soundModel.getMusicState() == SoundModel.SoundState.Mute)
         {
             _source.volume = 0;
         } else {
@@ -209,7 +209,7 @@ public class AudioManager : MonoBehaviour {
     public void PlaySound(string name, bool loop = false) {
         // When sounds are disabled this returns before the lookup, so unknown names are not logged
         // then.
-        if (soundModel.getSoundState() == SoundModel.SoundState.Disabled) {
+        if (soundModel.getSoundState() == SoundModel.SoundState.Mute) {
             return;
         }
         
@@ -222,7 +222,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     public void PlaySound(string name, float pitch) {
-        if (soundModel.getSoundState() == SoundModel.SoundState.Disabled) {
+        if (soundModel.getSoundState() == SoundModel.SoundState.Mute) {
             return;
         }
         
@@ -236,7 +236,7 @@ public class AudioManager : MonoBehaviour {
 
 
     public void PlaySoundWithDelay(string name, float delay, bool loop = false) {
-        if (soundModel.getSoundState() == SoundModel.SoundState.Disabled) {
+        if (soundModel.getSoundState() == SoundModel.SoundState.Mute) {
             return;
         }
         
@@ -249,7 +249,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     public void PlayOneShot(string name) {
-        if (soundModel.getSoundState() == SoundModel.SoundState.Disabled) {
+        if (soundModel.getSoundState() == SoundModel.SoundState.Mute) {
             return;
         }
         

@@ -59,7 +59,7 @@ public class CharactersModel : VisualCustomizationModel<CharactersModel.Characte
     /// Adds no members. It gives the generic item data a serializable character type.
     /// </summary>
     [Serializable]
-    public new class CharacterData: VisualCustomizationModel<CharacterData>.VisualCustomizationItemData {
+    public class CharacterData: VisualCustomizationItemData {
     }
 
 }

@@ -6,6 +6,7 @@ public class GameModel: MonoBehaviour {
     #region GameIndependentConstants
     public static readonly int LINES_PER_CHECKPOINT = 10;
     public static readonly int LINES_PER_SCORE = 10;
+    public static readonly int BRICKS_PER_LINE = 4;
     public static readonly int BRICK_NONE = 0;
     public static readonly float FORK_CHANCE = 0.1f;
     public static readonly int ZOOM_MINIMUM_DISTANCE = 20;
@@ -28,6 +29,7 @@ public class GameModel: MonoBehaviour {
         Normal = 1,
         TimeAttack = 2,
         Hard = 3,
+        InfiniteRunSpeed = 4,
     }
     #endregion
     public static GameMode gameMode;

@@ -56,7 +56,7 @@ public class LevelUpView : Popup
 		rewardModel = levelModel.rewards [0];
 		if (!rewardModel.rewardType.Equals (RewardType.DIAMONDS)) {
 			bool allRewardsCollected = false;
-			rewardObject = rewardModel.GetRewardItem(out allRewardsCollected , rewardModel);
+			rewardObject = rewardModel.GetRewardItem(ref allRewardsCollected , rewardModel);
 			if(allRewardsCollected){
 				rewardModel = LevelManager.i.specialReward;
 			} else {

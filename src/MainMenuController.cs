@@ -152,12 +152,12 @@ public class MainMenuController : MonoBehaviour
 
 	public void updateNotifications() {
 		var count = 0;
-		// Each badge is switched on by shouldBeMarked, and its number comes from the out count.
-		customizeMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Customization, out count));
+		// Each badge is switched on by shouldBeMarked, and its number comes from the ref count.
+		customizeMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Customization, ref count));
 		customizeMark.GetComponent<NotificationIconController>().SetNotificationCount(count);
 
 		var missionsCount = 0;
-		missionMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Missions, out missionsCount));
+		missionMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Missions, ref missionsCount));
 		missionMark.GetComponent<NotificationIconController>().SetNotificationCount(missionsCount);
 
 		// The missions hint appears only when there is at least one mission badge and the tutorial
@@ -167,11 +167,11 @@ public class MainMenuController : MonoBehaviour
 		}
 
 		var upgradesCount = 0;
-		upgradeMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Upgrade, out upgradesCount));
+		upgradeMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Upgrade, ref upgradesCount));
 		upgradeMark.GetComponent<NotificationIconController>().SetNotificationCount(upgradesCount);
 
 		var storeCount = 0;
-		storeMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Store, out storeCount));
+		storeMark.SetActive(Notifications.i.shouldBeMarked(Notifications.Target.Store, ref storeCount));
 		storeMark.GetComponent<NotificationIconController>().SetNotificationCount(storeCount);
 
 		if ((upgradesCount > 0) && TutorialManager.i.IsSkillsTutorialConditions()) {

@@ -97,7 +97,7 @@ public class MissionManager : MonoBehaviour, IDestroyObject
 	} // UpdateCurrentMissions()
 
 	private void PlayMissionSound(MissionType missionType) {
-		if(soundByMissionTypeDictionary.ContainsKey(missionType) && AudioManager.i.soundModel.getSoundState() != SoundModel.State.Off) {
+		if(soundByMissionTypeDictionary.ContainsKey(missionType) && AudioManager.i.soundModel.getSoundState() != SoundModel.SoundState.Mute) {
 			audioSource.PlayOneShot(soundByMissionTypeDictionary[missionType]);		
 		}
 	} // PlayMissionSound()

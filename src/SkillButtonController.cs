@@ -92,7 +92,7 @@ public class SkillButtonController : MonoBehaviour
 
 		if (TutorialManager.i.IsShow())
 		{
-			TutorialManager.i.HideTutorial("skills_upgrade_button");
+			TutorialManager.i.HideTutorial("skills_upgrade_button", null);
 		}
 	}
 

@@ -185,7 +185,7 @@ public abstract class VisualCustomizationModel<T> : MonoBehaviour
             availableLockedItems.Remove(itemId);
         }
 
-        return Random.Range(0, availableLockedItems.Count);
+        return availableLockedItems[Random.Range(0, availableLockedItems.Count)];
     }
 
     public void initSelectedItem()
