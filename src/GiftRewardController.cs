@@ -46,6 +46,7 @@ public class GiftRewardController : Popup {
     }
 
     public override void hide() {
+        unregisterPopup();
         AudioManager.i.UnPauseMusic();
         animator.SetBool ("gift_reward_show", false);
         animator.SetBool ("show_double_ads", false);

@@ -17,6 +17,7 @@ public class LoadSaveFromCloudView : Popup {
 	}
 	
 	public override void hide () {
+        unregisterPopup ();
         // Clears the manager's info-popup flag before the close animation plays.
         GameProgressManager.i.showInfoPopup = false;
 		animator.SetBool ("show", false);

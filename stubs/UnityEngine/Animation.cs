@@ -176,8 +176,11 @@ namespace UnityEngine
 		public List<StateWiring> wiring = new List<StateWiring>();
 		[NonSerialized] Dictionary<string, object> parameters;
 		[NonSerialized] AnimationState current;
+		[NonSerialized] bool entered;
 
-		/// <summary>A state of the controller: entered when the parameter takes the value (a trigger: true).</summary>
+		/// <summary>A state of the controller: entered when the parameter takes the value (a trigger:
+		/// true); the state without a parameter is the default state, entered when the Animator
+		/// starts (again, after its object was deactivated).</summary>
 		[Serializable]
 		public class StateWiring
 		{
@@ -230,10 +233,17 @@ namespace UnityEngine
 		{
 			parameters = null;
 			current = null;
+			entered = false;
 		}
 
 		internal void step(float dt)
 		{
+			if (!entered)
+			{
+				entered = true;
+				StateWiring entry = wiring.FirstOrDefault(x => x.parameter == null);
+				if (entry != null && current == null) current = new AnimationState { clip = entry.clip, enabled = true };
+			}
 			if (current != null && !current.advance(gameObject, dt * speed)) current = null;
 		}
 

@@ -77,6 +77,17 @@ namespace UnityEngine
 			finally { building = false; }
 			foreach (GameObject go in sceneObjects().Where(g => g.transform.parent == null && g.sceneName == name).ToList())
 				activate(go);
+			// What the scene's scripts destroyed while waking is gone before the first frame.
+			flushDestroyQueue();
+		}
+
+		static void flushDestroyQueue()
+		{
+			foreach (var entry in destroyQueue.Where(e => e.Value <= Time.time).ToList())
+			{
+				destroyQueue.Remove(entry);
+				destroyNow(entry.Key);
+			}
 		}
 
 		internal static void requestScene(string name, AsyncOperation operation)
@@ -113,11 +124,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in liveBehaviours()) send(mb, "OnGUI");
 			resumeCoroutines(c => c.waitEndOfFrame);
 
-			foreach (var entry in destroyQueue.Where(e => e.Value <= Time.time).ToList())
-			{
-				destroyQueue.Remove(entry);
-				destroyNow(entry.Key);
-			}
+			flushDestroyQueue();
 
 			if (pendingScene != null && (pendingOperation == null || pendingOperation.allowSceneActivation))
 			{
@@ -143,6 +150,12 @@ namespace UnityEngine
 			foreach (GameObject go in sceneObjects().ToList())
 				foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 					if (mb.awoken && !mb.destroyed) call(mb, message, value);
+		}
+
+		/// <summary>Stand-in entry: the root objects of the loaded scenes, inactive ones included.</summary>
+		public static GameObject[] Roots()
+		{
+			return sceneObjects().Where(g => g.transform.parent == null).ToArray();
 		}
 
 		internal static IEnumerable<GameObject> sceneObjects()

@@ -238,7 +238,8 @@ namespace UnityEngine
 				foreach (JsonNode item in node.AsArray()) list.Add(read(item, type.GetGenericArguments()[0]));
 				return list;
 			}
-			object result = Activator.CreateInstance(type, true);
+			object result = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			JsonObject obj = node.AsObject();
 			foreach (FieldInfo f in serialized(type))
 				if (obj.ContainsKey(f.Name)) f.SetValue(result, read(obj[f.Name], f.FieldType));

@@ -1,0 +1,43 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Runs the start (example/) in its own process, as a player runs it: the host events on its
+	/// standard input, a data folder of the test's own. Returns what it printed.
+	/// </summary>
+	public sealed class Play : IDisposable
+	{
+		public readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+		public string Run(string events, string seed = "1", bool devBuild = false)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Example.HostLoop).Assembly.Location + "\"")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				UseShellExecute = false,
+			};
+			start.Environment["GAME_DATA"] = data;
+			start.Environment["GAME_SEED"] = seed;
+			start.Environment["GAME_DEV_BUILD"] = devBuild ? "true" : "false";
+			using (Process process = Process.Start(start))
+			{
+				process.StandardInput.Write(events.Replace("; ", "\n"));
+				process.StandardInput.Close();
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				return output;
+			}
+		}
+
+		public string Prefs() { return File.ReadAllText(Path.Combine(data, "prefs.json")); }
+
+		public void Dispose()
+		{
+			if (Directory.Exists(data)) Directory.Delete(data, true);
+		}
+	}
+}
