@@ -88,9 +88,11 @@ namespace Example
 		{
 			int dot = target.LastIndexOf('.');
 			string name = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+			int skip = Index(ref name);
 			foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 			{
 				if (!mb.isActiveAndEnabled || (mb.GetType().Name != name && mb.gameObject.name != name)) continue;
+				if (skip-- > 0) continue;
 				MethodInfo method = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
 				if (method == null) continue;
@@ -103,13 +105,25 @@ namespace Example
 			System.Console.WriteLine("[Host] nothing to click: " + target);
 		}
 
+		/// <summary>"Name@n" stands for the n-th active object of that name (n from 1), as the
+		/// copies a list makes of one prefab share a name.</summary>
+		static int Index(ref string name)
+		{
+			int at = name.LastIndexOf('@');
+			if (at < 0) return 0;
+			int n = int.Parse(name.Substring(at + 1));
+			name = name.Substring(0, at);
+			return n - 1;
+		}
+
 		static object Convert(string argument, Type type)
 		{
 			if (type == typeof(string)) return argument;
 			if (type == typeof(bool)) return bool.Parse(argument);
 			if (type.IsEnum) return Enum.Parse(type, argument);
 			if (type.IsPrimitive) return System.Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
-			GameObject go = GameObject.Find(argument);
+			int skip = Index(ref argument);
+			GameObject go = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == argument).Skip(skip).FirstOrDefault();
 			if (go == null) return null;
 			return type == typeof(GameObject) ? (object) go : go.GetComponent(type);
 		}

@@ -75,10 +75,10 @@ namespace Example
 		{
 			return new[]
 			{
-				Mission("mission_01_play_normal", MissionType.PLAY_ADVENTURE_X_TIMES, 1, 1),
+				Mission("mission_01_play_normal", MissionType.PLAY_ADVENTURE_X_TIMES, 3, 1),
 				Mission("mission_02_collect_diamonds", MissionType.COLLECT_X_DIAMONDS, 10, 1),
 				Mission("mission_03_normal_distance", MissionType.BEAT_X_DISTANCE_IN_ADVENTURE, 1, 2, 10),
-				Mission("mission_04_play_normal", MissionType.PLAY_ADVENTURE_X_TIMES, 3, 1),
+				Mission("mission_04_play_normal", MissionType.PLAY_ADVENTURE_X_TIMES, 5, 1),
 				Mission("mission_05_open_gifts", MissionType.OPEN_DAILY_REWARD_X_TIMES, 1, 1),
 				Mission("mission_06_use_boosts", MissionType.USE_BOOST_X_TIMES, 2, 1),
 				Mission("mission_07_use_bombs", MissionType.USE_X_BOMBS, 3, 1),
