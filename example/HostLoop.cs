@@ -92,10 +92,9 @@ namespace Example
 			foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 			{
 				if (!mb.isActiveAndEnabled || (mb.GetType().Name != name && mb.gameObject.name != name)) continue;
-				if (skip-- > 0) continue;
 				MethodInfo method = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
-				if (method == null) continue;
+				if (method == null || skip-- > 0) continue;
 				object[] args = argument == null ? null : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
 				System.Console.WriteLine("[Host] click " + target + (argument != null ? " " + argument : ""));
 				try { method.Invoke(mb, args); }
@@ -128,7 +127,8 @@ namespace Example
 			return type == typeof(GameObject) ? (object) go : go.GetComponent(type);
 		}
 
-		/// <summary>Each active Text and TextMesh: its GameObject's name and its text.</summary>
+		/// <summary>Each active Text and TextMesh: its GameObject's name and its text; then the labels
+		/// that OnGUI drew in the last frame.</summary>
 		void Screen()
 		{
 			foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
@@ -136,6 +136,7 @@ namespace Example
 				if (c is Text text && text.isActiveAndEnabled) System.Console.WriteLine("[Screen] " + text.name + ": " + text.text);
 				else if (c is TextMesh mesh) System.Console.WriteLine("[Screen] " + mesh.name + ": " + mesh.text);
 			}
+			foreach (string label in GUI.labels) System.Console.WriteLine("[Screen] GUI: " + label);
 		}
 
 		void Quit()

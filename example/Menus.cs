@@ -190,7 +190,9 @@ namespace Example
 			GameObject go = Kit.UI("Settings", parent);
 			Kit.Animator(go);
 			Kit.Button("SettingsButton", go);
-			return Kit.Add<SettingsController>(go, s => s.consoleButton = Kit.Button("ConsoleButton", go).gameObject);
+			GameObject consoleButton = Kit.Button("ConsoleButton", go).gameObject;
+			Kit.Text("ConsoleCaption", consoleButton, "Console");
+			return Kit.Add<SettingsController>(go, s => s.consoleButton = consoleButton);
 		}
 
 		static SettingsViewController BuildSettingsView(GameObject parent, SelectControlMethod selectControlMethod)

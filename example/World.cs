@@ -39,6 +39,9 @@ namespace Example
 			Kit.Add<SpriteRenderer>(diamondCollider, r => r.sprite = diamondSprites[0]);
 			Kit.Box(diamondCollider, 1.5f, 1.5f);
 			Kit.Add<DiamondPickupController>(diamondCollider, d => d.acceleration = 20);
+			// Diamonds left below the view go, as the other objects of a line do (a magnet would
+			// otherwise pull every diamond the run has passed).
+			Destroyer(diamond);
 			Prefab(diamond);
 
 			GameObject zoom = Pickup("Zoom", "eye", "cloud-away");

@@ -1425,8 +1425,6 @@ public class GameController : MonoBehaviour
 
 	public void useBomb()	
 	{
-		GameStats.i.runUseBomb++;
-
 		flashBang.flash();
 		square.playBombSound();
 

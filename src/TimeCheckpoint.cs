@@ -84,8 +84,8 @@ public class TimeCheckpoint : MonoBehaviour
             // Setting reached keeps the rest of this branch to a single run.
             reached = true;
             float time = game.getRunTimer ();
-            // With a record of 42.0 reached at 40.5, delta is -1.5: the text shows "-" plus the
-            // short format and 40.5 becomes the record. Reaching it at 43.0 instead gives "+" in
+            // With a record of 42.0 reached at 40.5, delta is -1.5: the text shows "-01.50" and
+            // 40.5 becomes the record. Reaching it at 43.0 instead gives "+" in
             // red, and the record stays.
             float delta = time - record;
             String deltaText = string.Empty;
@@ -93,7 +93,7 @@ public class TimeCheckpoint : MonoBehaviour
             {
                 if (delta < 0)
                 {
-                    deltaText = "-" + GameModel.formatTimerShort(delta);
+                    deltaText = "-" + GameModel.formatTimerShort(-delta);
 
                     timeModel.setTimeRecord(lineNumber, time);
                 }

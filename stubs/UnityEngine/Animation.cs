@@ -249,7 +249,8 @@ namespace UnityEngine
 
 		internal static void stepAll(float scaled, float unscaled)
 		{
-			foreach (GameObject go in Host.sceneObjects().Where(g => g.activeInHierarchy).ToList())
+			// An object's activity is asked only when it holds an Animator or an Animation.
+			foreach (GameObject go in Host.allObjects.FindAll(g => !g.isAsset && g.components.Exists(c => c is Animator || c is Animation) && g.activeInHierarchy))
 				foreach (Behaviour b in go.components.OfType<Behaviour>().ToList())
 				{
 					if (!b.enabled || b.destroyed) continue;

@@ -109,19 +109,20 @@ namespace UnityEngine
 			{
 				fixedTimer -= Time.fixedDeltaTime;
 				Time.inFixedStep = true;
-				foreach (MonoBehaviour mb in liveBehaviours()) send(mb, "FixedUpdate");
+				foreach (MonoBehaviour mb in liveBehaviours("FixedUpdate")) send(mb, "FixedUpdate");
 				Time.inFixedStep = false;
 				Physics2D.step(Time.fixedDeltaTime);
 				resumeCoroutines(c => c.waitFixed);
 			}
 
-			foreach (MonoBehaviour mb in liveBehaviours()) send(mb, "Update");
+			foreach (MonoBehaviour mb in liveBehaviours("Update")) send(mb, "Update");
 			runInvocations();
 			resumeCoroutines(c => !c.waitFixed && !c.waitEndOfFrame && c.ready());
 			Animator.stepAll(Time.deltaTime, Time.unscaledDeltaTime);
-			foreach (MonoBehaviour mb in liveBehaviours()) send(mb, "LateUpdate");
+			foreach (MonoBehaviour mb in liveBehaviours("LateUpdate")) send(mb, "LateUpdate");
 			Renderer.updateVisibility();
-			foreach (MonoBehaviour mb in liveBehaviours()) send(mb, "OnGUI");
+			GUI.labels.Clear();
+			foreach (MonoBehaviour mb in liveBehaviours("OnGUI")) send(mb, "OnGUI");
 			resumeCoroutines(c => c.waitEndOfFrame);
 
 			flushDestroyQueue();
@@ -158,18 +159,27 @@ namespace UnityEngine
 			return sceneObjects().Where(g => g.transform.parent == null).ToArray();
 		}
 
+		/// <summary>Every registered object, prefabs and destroyed ones included: for the loops of the
+		/// stand-in that look at an object's components before they ask for its activity.</summary>
+		internal static List<GameObject> allObjects { get { return objects; } }
+
 		internal static IEnumerable<GameObject> sceneObjects()
 		{
 			return objects.Where(g => !g.destroyed && !g.isAsset);
 		}
 
-		static List<MonoBehaviour> liveBehaviours()
+		/// <summary>The started, enabled scripts of active objects whose type has the message's method
+		/// (an object's activity is asked only when it holds such a script).</summary>
+		static List<MonoBehaviour> liveBehaviours(string message)
 		{
 			List<MonoBehaviour> live = new List<MonoBehaviour>();
-			foreach (GameObject go in objects.ToList())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is MonoBehaviour mb && mb.started && mb.onEnabledCalled) live.Add(mb);
+			foreach (GameObject go in objects)
+			{
+				bool? active = null;
+				foreach (Component c in go.components)
+					if (c is MonoBehaviour mb && mb.started && mb.onEnabledCalled && findMethod(mb.GetType(), message) != null
+						&& (active ?? (active = go.activeInHierarchy).Value)) live.Add(mb);
+			}
 			return live;
 		}
 
@@ -178,10 +188,12 @@ namespace UnityEngine
 			for (int pass = 0; pass < 10; pass++)
 			{
 				List<MonoBehaviour> pending = new List<MonoBehaviour>();
-				foreach (GameObject go in objects.ToList())
-					if (go.activeInHierarchy)
-						foreach (Component c in go.components)
-							if (c is MonoBehaviour mb && !mb.started && mb.onEnabledCalled) pending.Add(mb);
+				foreach (GameObject go in objects)
+				{
+					bool? active = null;
+					foreach (Component c in go.components)
+						if (c is MonoBehaviour mb && !mb.started && mb.onEnabledCalled && (active ?? (active = go.activeInHierarchy).Value)) pending.Add(mb);
+				}
 				if (pending.Count == 0) return;
 				foreach (MonoBehaviour mb in pending)
 				{
@@ -322,11 +334,11 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		internal static MethodInfo findMethod(Type type, string name)
 		{
-			string key = type.FullName + "." + name;
+			var key = (type, name);
 			if (methods.TryGetValue(key, out MethodInfo found)) return found;
 			for (Type t = type; t != null && found == null; t = t.BaseType)
 				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
@@ -530,11 +542,15 @@ namespace UnityEngine
 			return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
 		}
 
-		static IEnumerable<FieldInfo> fields(Type type)
+		static Dictionary<Type, FieldInfo[]> fieldsByType = new Dictionary<Type, FieldInfo[]>();
+
+		static FieldInfo[] fields(Type type)
 		{
+			if (fieldsByType.TryGetValue(type, out FieldInfo[] found)) return found;
+			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					yield return f;
+				list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+			return fieldsByType[type] = list.ToArray();
 		}
 
 		static bool isEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }

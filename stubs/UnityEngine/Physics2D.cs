@@ -72,9 +72,22 @@ namespace UnityEngine
 
 		internal static void step(float dt)
 		{
-			List<GameObject> live = Host.sceneObjects().Where(g => g.activeInHierarchy).ToList();
+			// An object's activity is asked only when it holds a rigidbody or a collider.
+			List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+			List<Collider2D> colliders = new List<Collider2D>();
+			foreach (GameObject g in Host.allObjects)
+			{
+				if (g.destroyed || g.isAsset) continue;
+				bool? active = null;
+				foreach (Component c in g.components)
+					if ((c is Rigidbody2D || c is Collider2D) && (active ?? (active = g.activeInHierarchy).Value))
+					{
+						if (c is Rigidbody2D rigidbody) bodies.Add(rigidbody);
+						else if (((Collider2D) c).enabled) colliders.Add((Collider2D) c);
+					}
+			}
 
-			foreach (Rigidbody2D body in live.SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
+			foreach (Rigidbody2D body in bodies)
 			{
 				if (body.isKinematic) continue;
 				body.velocity += gravity * (body.gravityScale * dt);
@@ -82,19 +95,25 @@ namespace UnityEngine
 				body.transform.Rotate(0, 0, body.angularVelocity * dt);
 			}
 
-			List<Collider2D> colliders = live.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
-			List<Bounds> bounds = colliders.Select(c => c.worldBounds).ToList();
+			// Sweep and prune along y (the lines are stacked in y): only boxes whose y ranges meet are
+			// tested; the pairs that start to overlap are then taken in the order of the colliders, as
+			// a test of every pair would take them.
+			Bounds[] bounds = colliders.Select(c => c.worldBounds).ToArray();
+			int[] byMinY = Enumerable.Range(0, colliders.Count).OrderBy(i => bounds[i].min.y).ToArray();
 			HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
-			List<Tuple<Collider2D, Collider2D>> entered = new List<Tuple<Collider2D, Collider2D>>();
-			for (int i = 0; i < colliders.Count; i++)
-				for (int j = i + 1; j < colliders.Count; j++)
+			List<(int, int)> enteredAt = new List<(int, int)>();
+			for (int a = 0; a < byMinY.Length; a++)
+				for (int b = a + 1; b < byMinY.Length && bounds[byMinY[b]].min.y <= bounds[byMinY[a]].max.y; b++)
 				{
+					int i = Math.Min(byMinY[a], byMinY[b]), j = Math.Max(byMinY[a], byMinY[b]);
 					if (colliders[i].gameObject == colliders[j].gameObject || !bounds[i].Intersects(bounds[j])) continue;
 					var pair = Tuple.Create(colliders[i], colliders[j]);
 					now.Add(pair);
-					if (!touching.Contains(pair)) entered.Add(pair);
+					if (!touching.Contains(pair)) enteredAt.Add((i, j));
 				}
 			touching = now;
+			enteredAt.Sort();
+			List<Tuple<Collider2D, Collider2D>> entered = enteredAt.Select(p => Tuple.Create(colliders[p.Item1], colliders[p.Item2])).ToList();
 
 			foreach (var pair in entered)
 			{

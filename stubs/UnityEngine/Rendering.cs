@@ -24,12 +24,18 @@ namespace UnityEngine
 		internal static void updateVisibility()
 		{
 			Camera[] cameras = Camera.allCameras;
-			foreach (GameObject go in Host.sceneObjects().ToList())
+			foreach (GameObject go in Host.allObjects.ToArray())
 			{
-				if (!go.activeInHierarchy) continue;
+				// An object's activity is asked only when it holds a renderer.
+				if (go.isAsset || !go.components.Exists(c => c is Renderer) || !go.activeInHierarchy) continue;
 				foreach (Renderer r in go.components.OfType<Renderer>().ToList())
 				{
-					bool now = r.enabled && cameras.Any(c => c.sees(r.bounds));
+					bool now = false;
+					if (r.enabled)
+					{
+						Bounds bounds = r.bounds;
+						now = cameras.Any(c => c.sees(bounds));
+					}
 					if (now == r.visible) continue;
 					r.visible = now;
 					go.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
@@ -154,11 +160,21 @@ namespace UnityEngine
 
 		public float aspect { get { return (float) Screen.width / Screen.height; } }
 
-		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+		public static Camera main { get { return cameras(true).FirstOrDefault(); } }
 
-		public static Camera[] allCameras
+		public static Camera[] allCameras { get { return cameras(false).ToArray(); } }
+
+		/// <summary>The enabled cameras of active objects (those tagged MainCamera only, for main); an
+		/// object's activity is asked only when it holds an enabled camera.</summary>
+		static System.Collections.Generic.IEnumerable<Camera> cameras(bool main)
 		{
-			get { return Host.sceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled).ToArray(); }
+			foreach (GameObject go in Host.allObjects)
+			{
+				if (go.destroyed || go.isAsset || (main && go.tag != "MainCamera")) continue;
+				bool? active = null;
+				foreach (Component c in go.components)
+					if (c is Camera camera && camera.enabled && (active ?? (active = go.activeInHierarchy).Value)) yield return camera;
+			}
 		}
 
 		public void Render() { }
@@ -227,8 +243,11 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static int depth;
 
+		/// <summary>The texts of the labels drawn in the last OnGUI pass (the host's `screen` prints them).</summary>
+		public static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 	}
 
 	public static class Gizmos
