@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -15,40 +14,25 @@ namespace Game.Tests
 	/// Normal run begins; the tests then call the game's own methods and place the game's own prefabs
 	/// where the square stands, so that its trigger overlaps do the rest.
 	/// </summary>
-	public class PickupRulesTests : IDisposable
+	public class PickupRulesTests : RunInProcess
 	{
-		readonly List<string> folders = new List<string>();
-		Example.HostLoop host;
+		static GameController game { get { return Game; } }
 
-		static GameController game { get { return GameController.i; } }
-
-		/// <summary>A fresh install whose skills (and other prefs) are set, then the start and 3.5 s:
-		/// the first run is on, the square on line 0.</summary>
-		void Start(params (string key, int value)[] prefs)
+		/// <summary>A launch with these prefs set (the skills raised, as earlier launches would have
+		/// left them), then 3.5 s: on a fresh install the first run is on, the square on line 0.</summary>
+		void StartWith(params (string key, int value)[] prefs)
 		{
-			folders.Add(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-			Environment.SetEnvironmentVariable("GAME_DATA", folders.Last());
-			foreach (GameObject go in GameProgressManager.objectToDestroy) go.GetComponent<IDestroyObject>()?.Clean();
-			GameProgressManager.objectToDestroy.Clear();
-			Host.Reset();
-			GameModel.reset();
-			Prefs.autosave = true;
 			foreach (var pref in prefs) PlayerPrefs.SetInt(pref.key, pref.value);
 			PlayerPrefs.Save();
-			UnityEngine.Random.InitState(1);
-			host = new Example.HostLoop();
-			host.Start();
-			Wait(3.5f);
+			Start("wait 3.5");
 		}
 
-		void Wait(float seconds) { host.Execute("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+		void Wait(float seconds) { Run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
 		static object Call(string method, params object[] args)
 		{
 			return typeof(GameController).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, args);
 		}
-
-		static T Field<T>(object o, string name) { return (T) o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
 
 		static Dictionary<Pickups, int> Draw(int count, int line)
 		{
@@ -66,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void APickupIsDrawnFromTheStackedChances()
 		{
-			Start();
+			StartWith();
 			Dictionary<Pickups, int> drawn = Draw(4000, 1000);
 			Assert.Equal(0, drawn[Pickups.bomb] + drawn[Pickups.magnet] + drawn[Pickups.diamondRush] + drawn[Pickups.hat]);
 			Assert.InRange(drawn[Pickups.diamond], 1080, 1320);
@@ -97,7 +81,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALineHoldsOneSpecialPickupAndZoomsKeepTheirDistance()
 		{
-			Start(("skill_level_shield", 1), ("skill_level_bomb", 1), ("skill_level_magnet", 1), ("skill_level_diamond_rush", 1));
+			StartWith(("skill_level_shield", 1), ("skill_level_bomb", 1), ("skill_level_magnet", 1), ("skill_level_diamond_rush", 1));
 			int specials = 0, diamonds = 0;
 			List<int> zoomLines = new List<int>();
 			for (int line = 100; line < 500; line++)
@@ -115,8 +99,6 @@ namespace Game.Tests
 			for (int i = 1; i < zoomLines.Count; i++) Assert.True(zoomLines[i] - zoomLines[i - 1] >= 20, string.Join(",", zoomLines));
 		}
 
-		static List<GameController.LineConfig> Lines { get { return Field<List<GameController.LineConfig>>(game, "lines"); } }
-
 		/// <summary>A copy of a prefab where the square stands (or offset from it); a short wait lets the
 		/// trigger overlaps happen.</summary>
 		GameObject Meet(GameObject prefab, float dx = 0, float dy = 0)
@@ -132,7 +114,7 @@ namespace Game.Tests
 		[Fact]
 		public void HelmetsTakeTheHitsUntilNoneIsLeft()
 		{
-			Start(("skill_level_shield", 2));
+			StartWith(("skill_level_shield", 2));
 			Assert.Equal(2, SkillsModel.shieldDurability);
 			Assert.True(game.square.isWearingShield());
 
@@ -162,7 +144,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABombFromTheBackpackClearsTheObstaclesAndTheLinesOfItsRange()
 		{
-			Start(("skill_level_bomb", 1), ("skill_level_backpack", 1));
+			StartWith(("skill_level_bomb", 1), ("skill_level_backpack", 1));
 			GameController.LevelConfig level = game.levels[0];
 			GameObject[] obstacles =
 			{
@@ -174,7 +156,7 @@ namespace Game.Tests
 			Assert.Equal(Hand.i.bombSprite, Hand.i.backpackSlots[0].sprite);
 			Assert.All(obstacles, o => Assert.True(o != null));
 
-			host.Execute("click Hand.useItem 1");
+			Run("click Hand.useItem 1");
 			Wait(1.6f);
 			Assert.All(obstacles, o => Assert.True(o == null));
 			Assert.Equal(1, GameStats.i.runUseBomb);
@@ -193,7 +175,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMagnetPullsTheDiamondsInViewToTheSquare()
 		{
-			Start(("skill_level_magnet", 1));
+			StartWith(("skill_level_magnet", 1));
 			GameObject diamond = Meet(game.diamondPrefab, 6, 8);
 			Vector3 at = diamond.transform.position;
 			Wait(1);
@@ -214,7 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheDiamondRushFillsEveryBrickWithDiamonds()
 		{
-			Start(("skill_level_diamond_rush", 1));
+			StartWith(("skill_level_diamond_rush", 1));
 			game.levels[0].spikesProbability = 1;
 			Meet(game.diamondRushPrefab);
 			Assert.Equal(1, GameStats.i.runPickupDiamondRush);
@@ -232,32 +214,31 @@ namespace Game.Tests
 		[Fact]
 		public void TheBoostButtonFliesForFreeBoostsThenForDiamonds()
 		{
-			Start(("skill_level_boost", 1));
+			StartWith(("skill_level_boost", 1));
 			Assert.Equal("3 free", game.boostButton.freeCaptionText.text);
-			host.Execute("click BoostButton.onClick");
+			Run("click BoostButton.onClick");
 			Assert.True(game.square.isBoosting());
 			Wait(3);
 			Assert.Equal(20, game.getCurrentLine());
 			Assert.Equal(2, BoostModel.i.getBoostCount());
 			Assert.True(GameStats.i.runUseBoost);
 
-			Start(("skill_level_boost", 1), ("boost_count", 0), ("diamonds", 10));
+			// The next launch, the free boosts gone and 10 diamonds left: a run from the menu (where the
+			// first run's boost has unlocked time attack: 20 lines within 15 s).
+			PlayerPrefs.SetInt("boost_count", 0);
+			PlayerPrefs.SetInt("diamonds", 10);
+			PlayerPrefs.Save();
+			Start("wait 3; click MainMenuController.onUnlockModeSkipClick; wait 1; click MainMenuController.onStartNormalGameClick; wait 1.5");
 			Assert.True(game.boostButton.diamondsCaption.activeSelf);
 			Assert.Equal("20", game.boostButton.diamondsCaptionText.text);
-			host.Execute("click BoostButton.onClick");
+			Run("click BoostButton.onClick");
 			Assert.False(game.square.isBoosting());
 			Assert.True(game.quickBuyGameObject.activeSelf);
-			host.Execute("click QuickBuy.hide");
+			Run("click QuickBuy.hide");
 			DiamondsModel.i.addDiamonds(20);
-			host.Execute("click BoostButton.onClick");
+			Run("click BoostButton.onClick");
 			Assert.True(game.square.isBoosting());
 			Assert.Equal(10, DiamondsModel.i.diamonds);
-		}
-
-		public void Dispose()
-		{
-			foreach (string folder in folders)
-				try { Directory.Delete(folder, true); } catch (IOException) { }
 		}
 	}
 }

@@ -64,5 +64,43 @@ namespace Game.Tests
 				Assert.Equal(new[] { "spike 5", "floater 13", "lava 3", "bat 33" }, Deaths(run));
 			}
 		}
+
+		/// <summary>The next runs of a fresh install, deeper into the levels: a dragon on line 31, a
+		/// cannonball on line 60, a volcano's lava flow on line 93.</summary>
+		[Fact]
+		public void DragonsCannonsAndVolcanoesEndRuns()
+		{
+			using (Play play = new Play())
+			{
+				string run = play.Run("wait 3; " + Moves("LRLRLLRRLLLRLRLRRRRLRRRLLLRLLRR249LLRRL40LLRRLLRRRLRRRLLLRRRRLLRLLLRRRRLRLRLLRLLRLLRRLRLLRRRRLLL197LRRRLLRLLLRLL"
+					+ "RRLRLLRLRLRLRRLLRLRRLRLLRLRRRRLRLRLRLLLRRLRRLRLLRRL16LLLRRRLLLRLRRRRRRLLLLLRLRRLLR120") + "; wait 2", "14");
+				Assert.Equal(new[] { "dragon 31", "cannon 60", "volcano 93" }, Deaths(run));
+			}
+		}
+
+		/// <summary>
+		/// Near misses count for the missions that ask for them. A dev build claims missions (the
+		/// finish button, closing each level-up) until those of floaters, crushers and cannonballs are
+		/// the active ones, and takes the skills tutorial's upgrade. Then a run lands beside a floater
+		/// and behind a cannonball that move away, and on a crusher's line while it closes: three near
+		/// misses, the last one crushed.
+		/// </summary>
+		[Fact]
+		public void NearMissesCountForTheirMissions()
+		{
+			using (Play play = new Play())
+			{
+				string claims = string.Concat(new[] { 1, 2, 3, 1, 2, 3, 1, 2, 1, 2, 1 }.Select(slot => "click MissionSlot" + slot + ".onDevFinishClick; wait 3; click LevelUpView.hide; wait 1; "));
+				play.Run("wait 1.5; back; wait 0.5; click GameOverController.backToMenu; wait 4; click MainMenuController.onMissionClick; wait 1; " + claims
+					+ "back; wait 1; click MainMenuController.onSkillsClick; wait 1; click ZoomSkill.onUpgradeClick; wait 0.5; back; wait 1; quit", devBuild: true);
+				string run = play.Run("wait 3; click MainMenuController.onStartNormalGameClick; wait 1.5; "
+					+ Moves("RLLRLLLRRLRRLRRLLLRRLRRLLLLRRRRRRLRL43RLLRRLLLRLRLLRLRRRLLRLLLRRRLRL37R88L") + "; wait 1; click GameOverController.hideContinueShowStats", "16");
+				Assert.Equal(new[] { "crusher 68" }, Deaths(run));
+				string prefs = play.Prefs();
+				Assert.Contains("\"mission_09_avoid_floaters\": 1,", prefs);
+				Assert.Contains("\"mission_13_avoid_crushers\": 1,", prefs);
+				Assert.Contains("\"mission_14_avoid_cannons\": 1,", prefs);
+			}
+		}
 	}
 }
