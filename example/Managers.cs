@@ -39,7 +39,7 @@ namespace Example
 		public static void BuildLoading()
 		{
 			Kit.Add<AnalyticsManager>(Kit.Obj("AnalyticsManager"));
-			Kit.Add<AdsManager>(Kit.Obj("AdsManager"), a => a.appKey = "jumpingjoe_ironsource");
+			Kit.Add<AdsManager>(Kit.Obj("AdsManager"), a => a.appKey = "ironsource-app-key");
 			Kit.Add<InternetConnectionManager>(Kit.Obj("InternetConnectionManager"));
 			Kit.Add<Notifications>(Kit.Obj("Notifications"));
 

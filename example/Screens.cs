@@ -437,8 +437,8 @@ namespace Example
 		{
 			giftModel = Kit.Add<GiftModel>(Kit.Obj("GiftModel"), m =>
 			{
-				m.facebookUrl = "https://www.facebook.com/jumpingjoegame";
-				m.twitterUrl = "https://twitter.com/jumpingjoegame";
+				m.facebookUrl = "https://example.com/facebook-page";
+				m.twitterUrl = "https://example.com/twitter-page";
 				// Under an hour: the countdown shows minutes and seconds.
 				m.freeGiftFrequencyInMinutes = 30;
 				m.videoGiftReward = Reward(GiftModel.GiftRewardType.Diamonds, 25);

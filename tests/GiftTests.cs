@@ -31,7 +31,7 @@ namespace Game.Tests
 				string social = play.Run("wait 3; screen; click MainMenuController.onGiftOpenClick; wait 1; pause; resume; wait 1; screen; "
 					+ "click MainMenuController.onGiftRewardSkipClick; wait 1; screen; click MainMenuController.onGiftOpenClick; wait 1; screen; "
 					+ "click MainMenuController.onGiftRewardSkipClick; wait 1", "16");
-				Assert.Contains("[Application] OpenURL https://twitter.com/jumpingjoegame", social);
+				Assert.Contains("[Application] OpenURL https://example.com/twitter-page", social);
 				Assert.Contains("[Analytics] open_gift {type=twitter}", social);
 				Assert.Contains("[Analytics] open_gift {type=ads}", social);
 				Assert.Contains("[Screen] GiftRewardText: +25", social);
