@@ -95,6 +95,15 @@ namespace Example
 
 		public static Animator Animator(GameObject go) { return go.AddComponent<Animator>(); }
 
+		/// <summary>A UI object with an Animator whose clips switch its objects on and off (ClipObjects).</summary>
+		public static GameObject Animated(string name, GameObject parent, out Animator animator)
+		{
+			GameObject go = UI(name, parent);
+			animator = Animator(go);
+			go.AddComponent<ClipObjects>();
+			return go;
+		}
+
 		public static BoxCollider2D Box(GameObject go, float width, float height, bool trigger = true)
 		{
 			BoxCollider2D box = go.AddComponent<BoxCollider2D>();

@@ -145,9 +145,7 @@ namespace Example
 			menu.storeMark = Badge("StoreMark", Kit.Button("ShopButton", panel).gameObject, "StoreCount");
 			Kit.Button("FriendsButton", panel);
 
-			GameObject unlock = Kit.UI("ModeUnlock", go);
-			Animator unlockAnimator = Kit.Animator(unlock);
-			unlock.AddComponent<ClipObjects>();
+			GameObject unlock = Kit.Animated("ModeUnlock", go, out Animator unlockAnimator);
 			GameObject unlockPanel = Kit.UI("ModeUnlockPanel", unlock, false);
 			menu.modeUnlockController = Kit.Add<ModeUnlockController>(unlock, c =>
 			{
@@ -197,9 +195,7 @@ namespace Example
 
 		static SettingsViewController BuildSettingsView(GameObject parent, SelectControlMethod selectControlMethod)
 		{
-			GameObject go = Kit.UI("SettingsView", parent);
-			Animator animator = Kit.Animator(go);
-			go.AddComponent<ClipObjects>();
+			GameObject go = Kit.Animated("SettingsView", parent, out Animator animator);
 			GameObject shadow = Kit.Image("PopupShadow", go, false).gameObject;
 			GameObject panel = Kit.UI("SettingsPanel", go, false);
 
@@ -280,9 +276,7 @@ namespace Example
 
 		static LoadSaveFromCloudView BuildLoadSaveFromCloud(GameObject parent)
 		{
-			GameObject go = Kit.UI("LoadSaveFromCloud", parent);
-			Animator animator = Kit.Animator(go);
-			go.AddComponent<ClipObjects>();
+			GameObject go = Kit.Animated("LoadSaveFromCloud", parent, out Animator animator);
 			GameObject panel = Kit.UI("LoadSavePanel", go, false);
 			LoadSaveFromCloudView view = Kit.Add<LoadSaveFromCloudView>(go, v =>
 			{
@@ -299,9 +293,7 @@ namespace Example
 
 		static Popup BuildGameOver(GameObject parent)
 		{
-			GameObject go = Kit.UI("GameOver", parent);
-			Animator animator = Kit.Animator(go);
-			go.AddComponent<ClipObjects>();
+			GameObject go = Kit.Animated("GameOver", parent, out Animator animator);
 			gameOver = go.AddComponent<GameOverController>();
 
 			GameObject continuePanel = Kit.UI("ContinueGame", go, false);
@@ -408,9 +400,7 @@ namespace Example
 
 		static RateUsPopup BuildRateUs(GameObject parent)
 		{
-			GameObject go = Kit.UI("RateUs", parent);
-			Animator animator = Kit.Animator(go);
-			go.AddComponent<ClipObjects>();
+			GameObject go = Kit.Animated("RateUs", parent, out Animator animator);
 			GameObject panel = Kit.UI("RateUsPanel", go, false);
 			Kit.Button("RateButton", panel);
 			Kit.Button("RateLaterButton", panel);
@@ -437,9 +427,7 @@ namespace Example
 
 		static TutorialManager BuildTutorial(GameObject parent)
 		{
-			GameObject go = Kit.UI("Tutorial", parent);
-			Animator animator = Kit.Animator(go);
-			go.AddComponent<ClipObjects>();
+			GameObject go = Kit.Animated("Tutorial", parent, out Animator animator);
 			GameObject panel = Kit.UI("TutorialPanel", go, false);
 			TutorialManager manager = Kit.Add<TutorialManager>(go, t =>
 			{

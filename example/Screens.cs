@@ -116,9 +116,7 @@ namespace Example
 		/// <summary>A screen's root: its controller's object with the Animator that plays its panel.</summary>
 		static GameObject Screen(string name, out Animator animator, out GameObject panel)
 		{
-			GameObject root = Kit.UI(name);
-			animator = Kit.Animator(root);
-			root.AddComponent<ClipObjects>();
+			GameObject root = Kit.Animated(name, null, out animator);
 			panel = Kit.UI(name + "Panel", root, false);
 			return root;
 		}
