@@ -47,7 +47,9 @@ namespace UnityEngine
 			pendingScene = null;
 			pendingOperation = null;
 			quitRequested = false;
-			Time.timeScale = 1;
+			fixedTimer = 0;
+			Time.reset();
+			Physics2D.touching.Clear();
 			PlayerPrefs.Load();
 		}
 

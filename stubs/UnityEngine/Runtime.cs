@@ -26,6 +26,13 @@ namespace UnityEngine
 
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
 
+		internal static void reset()
+		{
+			timeScale = 1;
+			time = unscaledTime = unscaledDeltaTime = frameDelta = 0;
+			frameCount = 0;
+		}
+
 		internal static void beginFrame(float unscaled)
 		{
 			frameCount++;
