@@ -93,5 +93,21 @@ namespace Game.Tests
 			Launch();
 			Assert.Equal(new[] { 2, 0, 0, 0, 0, 0, 0 }, Levels(MakeSkills(0)));
 		}
+
+		/// <summary>A power-up that ran out while the app was closed gives no level on the next launch.</summary>
+		[Fact]
+		public void APowerUpThatRanOutWhileClosedGivesNoLevelOnTheNextLaunch()
+		{
+			SkillsModel skills = MakeSkills(30);
+			skills.upgradeSkill(Skills.Magnet);
+			Prefs.saveSkillsBoostTimestamp(GameModel.getCurrentTimestamp() - 1);
+
+			Launch();
+			skills = MakeSkills(30);
+			Assert.Equal(1, skills.getSkillLevel(Skills.Magnet));
+			Assert.Equal(0, skills.getBoostDistance());
+			Assert.False(skills.IsBoostActive());
+			Assert.Equal(System.TimeSpan.Zero, skills.GetBoostExpiresIn());
+		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -59,46 +58,6 @@ namespace Game.Tests
 				Assert.Contains("\"skill_level_zoom\": 3", prefs);
 				Assert.Contains("\"skill_level_backpack\": 0", prefs);
 			}
-		}
-	}
-
-	/// <summary>The end of the power-up when it ran out while the app was closed.</summary>
-	public class SkillsPowerUpEndTests : GameTest
-	{
-		static SkillsModel MakeSkills()
-		{
-			Make<AdsManager>();
-			SkillsModel.SkillDef Skill(string name) => new SkillsModel.SkillDef
-			{
-				name = name,
-				levels = Enumerable.Range(0, 5).Select(i => new SkillsModel.SkillLevelDef { cost = 100 * i, value = i }).ToArray(),
-			};
-			return Make<SkillsModel>(s =>
-			{
-				s.boostDurationMinutes = 30;
-				s.shieldSkillDef = Skill("shield");
-				s.boostSkillDef = Skill("boost");
-				s.zoomSkillDef = Skill("zoom");
-				s.magnetSkillDef = Skill("magnet");
-				s.goldRushSkillDef = Skill("diamond_rush");
-				s.bombSkillDef = Skill("bomb");
-				s.backpackSkillDef = Skill("backpack");
-			});
-		}
-
-		[Fact]
-		public void APowerUpThatRanOutWhileClosedGivesNoLevelOnTheNextLaunch()
-		{
-			SkillsModel skills = MakeSkills();
-			skills.upgradeSkill(SkillsModel.Skills.Magnet);
-			Prefs.saveSkillsBoostTimestamp(GameModel.getCurrentTimestamp() - 1);
-
-			Launch();
-			skills = MakeSkills();
-			Assert.Equal(1, skills.getSkillLevel(SkillsModel.Skills.Magnet));
-			Assert.Equal(0, skills.getBoostDistance());
-			Assert.False(skills.IsBoostActive());
-			Assert.Equal(System.TimeSpan.Zero, skills.GetBoostExpiresIn());
 		}
 	}
 }

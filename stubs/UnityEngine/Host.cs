@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// (nothing is kept in memory from an earlier launch) and the prefs are read again.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in sceneObjects().Where(g => g.transform.parent == null).ToList())
+			foreach (GameObject go in Roots())
 				destroyNow(go);
 			coroutines.Clear();
 			invocations.Clear();
