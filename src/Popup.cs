@@ -11,11 +11,14 @@ public class Popup : MonoBehaviour
 	// Raised when the hide animation has ended (onHideHandler)
 	public PopupDelegate hidden;
 
+	// The popup that this one opened over; it gets the Back button again when this one closes
+	private Popup covered;
+
 	// Call this when the popup shows
 	protected void registerPopup()
 	{
-		// Only one popup is tracked, so registering replaces any earlier popup.
-		if (GameController.i != null) {
+		if (GameController.i != null && GameController.i.currentPopup != this) {
+			covered = GameController.i.currentPopup;
 			GameController.i.currentPopup = this;
 		}
 	}
@@ -23,9 +26,10 @@ public class Popup : MonoBehaviour
 	// Call this when the popup closes
 	protected void unregisterPopup()
 	{
-		if (GameController.i != null) {
-			GameController.i.currentPopup = null;
+		if (GameController.i != null && GameController.i.currentPopup == this) {
+			GameController.i.currentPopup = covered;
 		}
+		covered = null;
 	}
 
 	public virtual void hide()

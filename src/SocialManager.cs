@@ -465,7 +465,7 @@ public class SocialManager : MonoBehaviour
 				// The step is capped at the target. Example: current 12, target 10 gives a step of
 				// 10.
 				int step = Mathf.Min((int)currentValue, achievementModel.value);
-				PlayGamesPlatform.Instance.IncrementAchievement(achievementId, step, success =>
+				PlayGamesPlatform.Instance.SetStepsAtLeast(achievementId, step, success =>
 				{
 					// An achievement is marked done only on success at or past its target, after
 					// which UpdateAchievements skips it.

@@ -9,7 +9,8 @@ namespace Game.Tests
 		/// <summary>A fall after 10 lines offers the continue with its countdown; too few diamonds
 		/// open quick-buy (with the no-ads pack) and take nothing; the countdown running out shows
 		/// the stats. On the replay a video continues the run from the last brick it stood on, and
-		/// the next fall shows the stats without a second offer.</summary>
+		/// the next fall shows the stats without a second offer. Offline no video is offered: the
+		/// cost in diamonds shows, and paying it (a dev build's 1000) revives the run.</summary>
 		[Fact]
 		public void TheCountdownEndsInTheStatsAndAVideoRevivesTheRunOnce()
 		{
@@ -33,6 +34,19 @@ namespace Game.Tests
 				Assert.DoesNotContain("ContinueCountdown", screens[4] + screens[5]);
 				Assert.Contains("end_game.normal {time=3599, diamonds=6, deathCause=fall, continue_game=ads, levelIndex=0, score=12,", screens[4]);
 				Assert.Contains("[Screen] StatsScore: 12", screens[5]);
+			}
+
+			using (Play play = new Play { offline = true })
+			{
+				play.Run("wait 4; quit", devBuild: true);
+				string run = play.Run("wait 3; click DiamondsController.onClick; click MainMenuController.onStartNormalGameClick; wait 1.5; "
+					+ Jumps.Of("LRLRLLLRLRL") + "wait 1; screen; click ContinueGameController.continueGameForDiamonds; wait 1; "
+					+ Jumps.Of("RLL") + "wait 1.5; screen", devBuild: true);
+				string[] screens = run.Split("[Screen] DiamondsText");
+				Assert.Contains("[Screen] ContinueCost: 5", screens[1]);
+				Assert.Contains("[Screen] ScoreCounter: 13", screens[2]);
+				Assert.DoesNotContain("StatsScore", screens[2]);
+				Assert.Contains("\"diamonds\": 998", play.Prefs());
 			}
 		}
 	}
@@ -125,6 +139,7 @@ namespace Game.Tests
 
 			Run("click QuickBuy.hide; wait 0.5");
 			Assert.False(Offer.paused);
+			Assert.Same(Offer, Game.currentPopup);
 			SetDiamonds(cost + 3);
 			Run("click ContinueGameController.continueGameForDiamonds; wait 1");
 			Assert.False(Game.isGameOver());

@@ -8,7 +8,8 @@ namespace Game.Tests
 		/// <summary>Back during a run pauses it (the missions preview shows, jumps are ignored) until
 		/// resumed; so does the app going to the background, and coming back leaves it paused. Back
 		/// on the stats goes to the menu; back closes the skills screen and the settings popup; back
-		/// on the menu asks to exit, and yes quits.</summary>
+		/// on the menu asks to exit, and yes quits. A popup over another hands back the back key when
+		/// it closes: back closes rate us over a new best's stats, then takes the stats to the menu.</summary>
 		[Fact]
 		public void BackPausesClosesAndAsksToExit()
 		{
@@ -34,6 +35,18 @@ namespace Game.Tests
 				Assert.True(menu.IndexOf("[Host] nothing to click: SoundButton.onClick") < menu.IndexOf("[Dialog] Exit Game: Do you want to exit the game? (yes/no)"));
 				Assert.Single(System.Text.RegularExpressions.Regex.Matches(run, @"\[Dialog\] Exit Game"));
 				Assert.Contains("[Dialog] answered yes\n[Application] Quit", menu);
+			}
+
+			using (Play play = new Play())
+			{
+				play.Run("wait 4; quit", "5");
+				string run = play.Run("wait 3; click MainMenuController.onStartNormalGameClick; wait 1.5; " + Jumps.Of("LLRR")
+					+ "wait 3; click NormalStatsController.restartGame; wait 3; " + Jumps.Of("LRRRLLRRRLLLR")
+					+ "wait 1; click GameOverController.hideContinueShowStats; wait 2; back; wait 1; back; wait 3; screen", "5");
+				Assert.Contains("[Analytics] open_rate_us", run);
+				Assert.Contains("\"rate_us_game_delay_count\": 5", play.Prefs());
+				Assert.DoesNotContain("[Dialog] Exit Game", run);
+				Assert.Contains("[Screen] HardModeProgress: 12/20", run);
 			}
 		}
 	}

@@ -13,6 +13,8 @@ namespace Game.Tests
 		public readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		/// <summary>The local Facebook user of every launch (FB_USER_ID, FB_USER_NAME), when set.</summary>
 		public string facebookId, facebookName;
+		/// <summary>Every launch on a device without an internet connection (GAME_OFFLINE).</summary>
+		public bool offline;
 
 		public string Run(string events, string seed = "1", bool devBuild = false)
 		{
@@ -25,6 +27,7 @@ namespace Game.Tests
 			start.Environment["GAME_DATA"] = data;
 			start.Environment["GAME_SEED"] = seed;
 			start.Environment["GAME_DEV_BUILD"] = devBuild ? "true" : "false";
+			if (offline) start.Environment["GAME_OFFLINE"] = "true";
 			if (facebookId != null) { start.Environment["FB_USER_ID"] = facebookId; start.Environment["FB_USER_NAME"] = facebookName; }
 			using (Process process = Process.Start(start))
 			{

@@ -12,7 +12,8 @@ namespace Game.Tests
 			+ "swipe left; wait 0.5; swipe left; wait 0.5; swipe left; wait 3; ";
 
 		/// <summary>Signed in at start; the run's score is posted and its achievements reported; the
-		/// leaderboards and achievements show; settings sign out and in again.</summary>
+		/// leaderboards and achievements show (the runs achievement holds one step a run: the
+		/// first launch's run and this one); settings sign out and in again.</summary>
 		[Fact]
 		public void SignedInRunsPostScoresAndReportAchievements()
 		{
@@ -30,6 +31,7 @@ namespace Game.Tests
 				Assert.Contains("[PlayGames] leaderboard leaderboard_normal: best 3", parts[2]);
 				Assert.Contains("[PlayGames]   leaderboard_normal: best 3", parts[5]);
 				Assert.Contains("[PlayGames]   achievement_first_run: 100%", parts[6]);
+				Assert.Contains("[PlayGames]   achievement_play_10_runs: 2 steps", parts[6]);
 				Assert.Contains("[PlayGames] signed out", parts[7]);
 				Assert.Contains("[PlayGames] signed in", parts[8]);
 			}

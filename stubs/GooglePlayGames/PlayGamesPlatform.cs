@@ -212,9 +212,9 @@ namespace GooglePlayGames
 		}
 
 		/// <summary>
-		/// Adds the steps to the achievement's count.
+		/// Raises the achievement's count to at least the steps given; it never falls.
 		/// </summary>
-		public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
+		public void SetStepsAtLeast(string achievementID, int steps, Action<bool> callback)
 		{
 			if (!signedIn)
 			{
@@ -224,9 +224,9 @@ namespace GooglePlayGames
 			PlayGamesState state = PlayGamesState.load();
 			int old;
 			state.achievementSteps.TryGetValue(achievementID, out old);
-			state.achievementSteps[achievementID] = old + steps;
+			state.achievementSteps[achievementID] = Math.Max(old, steps);
 			state.save();
-			System.Console.WriteLine("[PlayGames] achievement " + achievementID + " incremented by " + steps + " to " + (old + steps));
+			System.Console.WriteLine("[PlayGames] achievement " + achievementID + " steps " + state.achievementSteps[achievementID]);
 			callback(true);
 		}
 

@@ -96,7 +96,9 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 		public static int targetFrameRate = -1;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// Online, unless the host's GAME_OFFLINE setting is true.
+		public static NetworkReachability internetReachability = Environment.GetEnvironmentVariable("GAME_OFFLINE") == "true"
+			? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static string persistentDataPath
 		{
