@@ -22,7 +22,7 @@ public class Bat : Spikes {
 
         // The phase advances by speed / rangeX radians per second. With speed 2 and rangeX 4 that
         // is 0.5 rad/s, one loop every ~12.6 s.
-        t += speed / rangeX * Time.fixedDeltaTime;
+        if (rangeX != 0) t += speed / rangeX * Time.fixedDeltaTime;
         // yy drives the x offset, in [-rangeX, rangeX]. xx drives the y offset.
         var yy = rangeX * Mathf.Sin(t);
         var xx = rangeX * Mathf.Sin(t) * Mathf.Cos(t);

@@ -158,12 +158,12 @@ public class CrusherBlock : MonoBehaviour, Explodable {
 
     void openBlocks() {
         leftBlock.transform.position = new Vector3(leftHideX, blockY, leftBlock.transform.position.z);
-        rightBlock.transform.position = new Vector3(rightHideX, blockY, leftBlock.transform.position.z);
+        rightBlock.transform.position = new Vector3(rightHideX, blockY, rightBlock.transform.position.z);
     }
 
     void closeBlocks() {
         leftBlock.transform.position = new Vector3(leftCenterX, blockY, leftBlock.transform.position.z);
-        rightBlock.transform.position = new Vector3(rightCenterX, blockY, leftBlock.transform.position.z);
+        rightBlock.transform.position = new Vector3(rightCenterX, blockY, rightBlock.transform.position.z);
     }
 
     void setState(int newState) {

@@ -1142,12 +1142,12 @@ public class GameController : MonoBehaviour
 
 		do
 		{
-			levelStartsFromLine += levels[lineLevelNumber].duration;
+			levelStartsFromLine += levels[lineLevelNumber % levels.Length].duration;
 			lineLevelNumber++;
 		}
 		while(levelStartsFromLine <= lineNumber);
 
-		return lineLevelNumber - 1;
+		return (lineLevelNumber - 1) % levels.Length;
 	}
 
 	private int[] buildLine(int lineNumber, int lineLevelNumber)

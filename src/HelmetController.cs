@@ -47,7 +47,7 @@ public class HelmetController : MonoBehaviour {
 		rLeft.AddForce(new Vector2(Random.Range(-100f,-50f), Random.Range(50f,100f)));
 		rLeft.AddTorque(100);
 		rLeft = fragmentRight.GetComponent<Rigidbody2D>();
-		rLeft.AddForce(new Vector2(Random.Range(50f,100f), Random.Range(500f,100f)));
+		rLeft.AddForce(new Vector2(Random.Range(50f,100f), Random.Range(50f,100f)));
 		rLeft.AddTorque(-100);
 	}
 	

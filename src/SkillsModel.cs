@@ -236,13 +236,17 @@ public class SkillsModel : MonoBehaviour
         // now + 1800.
         boostTimestamp = GameModel.getCurrentTimestamp() + boostDurationMinutes * 60;
 
-        if (shieldSkillDef.level != null) shieldSkillDef.level++;
-        if (boostSkillDef.level != null) boostSkillDef.level++;
-        if (zoomSkillDef.level != null) zoomSkillDef.level++;
-        if (magnetSkillDef.level != null) magnetSkillDef.level++;
-        if (goldRushSkillDef.level != null) goldRushSkillDef.level++;
-        if (bombSkillDef.level != null) bombSkillDef.level++;
-        if (backpackSkillDef.level != null) backpackSkillDef.level++;
+        // A premium player's levels already hold the one bonus level, so the power-up adds none.
+        if (!AdsManager.i.isPremium())
+        {
+            if (shieldSkillDef.level != null) shieldSkillDef.level++;
+            if (boostSkillDef.level != null) boostSkillDef.level++;
+            if (zoomSkillDef.level != null) zoomSkillDef.level++;
+            if (magnetSkillDef.level != null) magnetSkillDef.level++;
+            if (goldRushSkillDef.level != null) goldRushSkillDef.level++;
+            if (bombSkillDef.level != null) bombSkillDef.level++;
+            if (backpackSkillDef.level != null) backpackSkillDef.level++;
+        }
 
         saveSkills();
     }
@@ -252,14 +256,18 @@ public class SkillsModel : MonoBehaviour
         // Cleared before saving so getRealLevel stops subtracting, and the lowered levels are
         // saved as earned levels.
         boostTimestamp = 0;
-        if (shieldSkillDef.level != null) shieldSkillDef.level--;
-        if (boostSkillDef.level != null) boostSkillDef.level--;
-        if (zoomSkillDef.level != null) zoomSkillDef.level--;
-        if (magnetSkillDef.level != null) magnetSkillDef.level--;
-        if (goldRushSkillDef.level != null) goldRushSkillDef.level--;
-        if (bombSkillDef.level != null) bombSkillDef.level--;
-        if (backpackSkillDef.level != null) backpackSkillDef.level--;
-        
+        // A premium player keeps the bonus level after the power-up ends.
+        if (!AdsManager.i.isPremium())
+        {
+            if (shieldSkillDef.level != null) shieldSkillDef.level--;
+            if (boostSkillDef.level != null) boostSkillDef.level--;
+            if (zoomSkillDef.level != null) zoomSkillDef.level--;
+            if (magnetSkillDef.level != null) magnetSkillDef.level--;
+            if (goldRushSkillDef.level != null) goldRushSkillDef.level--;
+            if (bombSkillDef.level != null) bombSkillDef.level--;
+            if (backpackSkillDef.level != null) backpackSkillDef.level--;
+        }
+
         saveSkills();
     }
 

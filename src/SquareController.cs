@@ -220,6 +220,7 @@ public class SquareController : MonoBehaviour
         // The height is measured from the start position, not the current one. Example: start y 0
         // with 5 lines targets y 20.
         boostTarget = new Vector3(xPos, startPosition.y + lines * 4f, transform.position.z);
+        boostLineProgress = 0;
         squareSprite.startBoost();
     }
 

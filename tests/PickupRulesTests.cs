@@ -209,6 +209,17 @@ namespace Game.Tests
 			Assert.Contains(Lines.Skip(10), l => Enumerable.Range(0, 4).Any(x => l.bricks[x] != 0 && l.pickups[x] != Pickups.diamond));
 		}
 
+		/// <summary>A bat with no swing range (rangeX 0, as its prefab comes) stays where it is put.</summary>
+		[Fact]
+		public void ABatWithNoSwingRangeStaysWhereItIsPut()
+		{
+			StartWith();
+			Vector3 at = game.square.transform.position + new Vector3(0, 23.5f, 0);
+			GameObject bat = Meet(game.levels[1].batPrefab, 0, 23.5f);
+			Wait(1);
+			Assert.Equal(at, bat.transform.position);
+		}
+
 		/// <summary>The boost button of a Normal run flies the square up the boost skill's lines: for a
 		/// free boost while there are any, then for its cost in diamonds (too few open quick-buy).</summary>
 		[Fact]

@@ -26,6 +26,18 @@ namespace Game.Tests
 							"line " + line + ", brick " + x);
 		}
 
+		/// <summary>Past the lines of every level, a Normal run's levels start again from the first.</summary>
+		[Fact]
+		public void PastTheLastLevelTheLevelsStartAgain()
+		{
+			StartRun();
+			MethodInfo levelOf = typeof(GameController).GetMethod("getLineLevelNumber", BindingFlags.NonPublic | BindingFlags.Instance);
+			int total = 0;
+			foreach (GameController.LevelConfig level in Game.levels) total += level.duration;
+			Assert.Equal(0, levelOf.Invoke(Game, new object[] { total }));
+			Assert.Equal(1, levelOf.Invoke(Game, new object[] { total + Game.levels[0].duration }));
+		}
+
 		/// <summary>A jump onto an empty cell, or past either end of the line, is a fall: the run is
 		/// over, the line scores nothing; before line 10 the stats show without a continue offer.</summary>
 		[Fact]

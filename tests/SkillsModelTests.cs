@@ -94,6 +94,28 @@ namespace Game.Tests
 			Assert.Equal(new[] { 2, 0, 0, 0, 0, 0, 0 }, Levels(MakeSkills(0)));
 		}
 
+		/// <summary>A premium player's skills hold one bonus level already: a power-up adds none, and its
+		/// end takes none away; the earned levels are what is kept.</summary>
+		[Fact]
+		public void APowerUpGivesAPremiumPlayerNoSecondLevel()
+		{
+			Prefs.savePremium(true);
+			SkillsModel skills = MakeSkills(30);
+			skills.upgradeSkill(Skills.Shield);
+			skills.powerUpSkills();
+			Assert.Equal(new[] { 2, 1, 1, 1, 1, 1, 1 }, Levels(skills));
+			Frame();
+
+			Launch();
+			skills = MakeSkills(30);
+			Assert.Equal(new[] { 2, 1, 1, 1, 1, 1, 1 }, Levels(skills));
+			skills.boostTimestamp = GameModel.getCurrentTimestamp();
+			Frame();
+			Assert.False(skills.IsBoostActive());
+			Assert.Equal(new[] { 2, 1, 1, 1, 1, 1, 1 }, Levels(skills));
+			Assert.Equal(1, skills.getSkillRealLevel(Skills.Shield));
+		}
+
 		/// <summary>A power-up that ran out while the app was closed gives no level on the next launch.</summary>
 		[Fact]
 		public void APowerUpThatRanOutWhileClosedGivesNoLevelOnTheNextLaunch()
