@@ -290,7 +290,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     public void PlayMusic(GameModel.GameMode gameMode) {        
-        name = FindCurrentMusicName(gameMode);
+        string name = FindCurrentMusicName(gameMode);
         if (musicsDict.ContainsKey(name)) {
             // Stopping the previous track keeps only one music playing. Asking for the current
             // track again restarts it from the beginning.
@@ -306,7 +306,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     public void PlayMusicWithDelay(GameModel.GameMode gameMode, float delay) {
-        name = FindCurrentMusicName(gameMode);
+        string name = FindCurrentMusicName(gameMode);
         if (musicsDict.ContainsKey(name)) {
             if (currentMusic != null)
             {

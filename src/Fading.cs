@@ -11,7 +11,8 @@ public class Fading : MonoBehaviour {
 	private float fadeSpeed = 0.8f;
 	
 	private void OnGUI(){
-		if(fadeDir!=0){
+		// OnGUI runs for several events a frame; the fade advances on the repaint alone.
+		if(fadeDir!=0 && Event.current.type == EventType.Repaint){
 			
 			// Within 5% of the end the fade snaps to clear or opaque, e.g. at 0.8 per second a
 			// fade in from 0 takes about 1.2 seconds.

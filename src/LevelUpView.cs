@@ -100,8 +100,6 @@ public class LevelUpView : Popup
 		shareButton.SetActive(false);
 
 		Screenshot.i.shareLevelUp(showButtonAfterScreenshot);
-
-		GameMenuController.playClickSound();
 	}
 
 	private void showButtonAfterScreenshot()

@@ -74,10 +74,10 @@ public class NormalStatsController : Popup {
     {
         if (success) {           
             AnalyticsManager.i.handleDoubleReward ("diamonds");               
-            // This grants the run's pickups once more. The text then shows twice the pickup count,
-            // for example 15 becomes 30.
+            // This grants the run's pickups once more. The text then shows the new balance, for
+            // example 40 with 15 picked up becomes 55.
             DiamondsModel.i.addDiamonds (GameStats.i.runPickupDiamond);
-            diamondsText.text = (GameStats.i.runPickupDiamond * 2).ToString();
+            diamondsText.text = DiamondsModel.i.diamonds.ToString();
         }
     }
 }

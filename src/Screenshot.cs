@@ -105,6 +105,15 @@ public class Screenshot : MonoBehaviour
 
         //Create texture
         RenderTexture.active = renderTexture;
+        // The last show's sprite and texture are destroyed before new ones take their place.
+        if (screenshotTexture != null)
+        {
+            if (polaroidImage.sprite != null && polaroidImage.sprite.texture == screenshotTexture)
+            {
+                Destroy(polaroidImage.sprite);
+            }
+            Destroy(screenshotTexture);
+        }
         screenshotTexture = new Texture2D(width, height, TextureFormat.ARGB32, false);
         // ReadPixels copies from RenderTexture.active, which is why it is set just above.
         screenshotTexture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
@@ -256,6 +265,7 @@ public class Screenshot : MonoBehaviour
 
         // Encode texture into PNG
         byte[] bytes = smallImage.EncodeToPNG();
+        Destroy(smallImage);
 
 
         string path = Application.persistentDataPath + "/jj_levelUp.png";
@@ -284,6 +294,7 @@ public class Screenshot : MonoBehaviour
 
         // Encode texture into PNG
         byte[] bytes = smallImage.EncodeToPNG();
+        Destroy(smallImage);
 
         //Write to file
         string path = Application.persistentDataPath + "/jj_highscore.png";

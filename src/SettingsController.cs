@@ -73,6 +73,6 @@ public class SettingsController : MonoBehaviour {
   public void close()
   {
     GameMenuController.playClickSound();
-    show();
+    hide();
   }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,7 +68,7 @@ public class TutorialManager : MonoBehaviour
 
     private Action hiddenAction;
 
-    private int currentSiblingIndex;
+    private Dictionary<Transform, int> currentSiblingIndexes = new Dictionary<Transform, int>();
 
     public RectTransform fadeMaskTransform;
 
@@ -162,9 +163,9 @@ public class TutorialManager : MonoBehaviour
         {
             foreach (var tutorialElement in currentTutorialStep.elementToShow)
             {
-                // Only one index is kept. With several elements it holds the last one's index, and
-                // HideTutorial restores every element to it.
-                currentSiblingIndex = tutorialElement.GetSiblingIndex();
+                // Each element keeps its own index, taken after the ones before it have left;
+                // HideTutorial puts them back in reverse order, so every index is right again.
+                currentSiblingIndexes[tutorialElement] = tutorialElement.GetSiblingIndex();
                 tutorialElement.SetParent(elementContainer);
             }
         }
@@ -192,12 +193,14 @@ public class TutorialManager : MonoBehaviour
         {
             _show = false;
             currentTutorialStep.isActive = false;
+            // A show still waiting for its delay must not start after this hide.
+            StopCoroutine("ShowTutorialWithDelay");
             animator.SetBool("show", false);
 
-            foreach (var tutorialElement in currentTutorialStep.elementToShow)
+            foreach (var tutorialElement in Enumerable.Reverse(currentTutorialStep.elementToShow))
             {
                 tutorialElement.SetParent(currentTutorialStep.parentContainer);
-                tutorialElement.SetSiblingIndex(currentSiblingIndex);
+                tutorialElement.SetSiblingIndex(currentSiblingIndexes.GetValueOrDefault(tutorialElement));
             }
 
             foreach (var tutorialElement in currentTutorialStep.tutorialElementToShow)

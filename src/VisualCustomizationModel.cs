@@ -219,7 +219,7 @@ public abstract class VisualCustomizationModel<T> : MonoBehaviour
         {
             return true;
         }
-        else if(unlockedItemsId.Count <= getNormalItemsCount())
+        else if(unlockedItemsId.Count < getNormalItemsCount())
         {
             return false;
         }

@@ -69,6 +69,8 @@ public class VisualItemSelector : MonoBehaviour
         else
         {
             lockGameObject.SetActive(isLocked);
+
+            image.sprite = data.getSprite();
         }
     }
 

@@ -62,7 +62,8 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>Muted sound plays nothing; muted music plays silent; both states are kept.</summary>
+	/// <summary>Muted sound plays nothing; muted music plays silent; both states are kept. The close
+	/// button hides the settings panel.</summary>
 	public class SoundStateTests : GameTest
 	{
 		Sound click = new Sound { name = "click", clip = new AudioClip() };
@@ -109,6 +110,16 @@ namespace Game.Tests
 
 			model.setMusicState(SoundModel.SoundState.On);
 			Assert.True(music.source.volume > 0);
+		}
+
+		[Fact]
+		public void TheCloseButtonHidesTheSettingsPanel()
+		{
+			MakeAudio();
+			SettingsController settings = Make<SettingsController>(s => s.gameObject.AddComponent<Animator>());
+			settings.show();
+			settings.close();
+			Assert.Equal(0, settings.GetComponent<Animator>().GetInteger("state"));
 		}
 	}
 }

@@ -1,4 +1,6 @@
 using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -28,6 +30,27 @@ namespace Game.Tests
 					+ "putExtra(android.intent.extra.TEXT, Level Up in #JumpingJoe! #ZentaDor Google Play: ", run.Substring(levelUp));
 				Assert.True(File.Exists(Path.Combine(play.data, "jj_levelUp.png")));
 			}
+		}
+	}
+
+	/// <summary>Job 19: the score screenshot of each game over replaces the last one.</summary>
+	public class ScreenshotTests : GameTest
+	{
+		[Fact]
+		public void EachShowDestroysTheLastScreenshot()
+		{
+			Screenshot screenshot = Make<Screenshot>(s => s.polaroidImage = new GameObject("Polaroid").AddComponent<Image>());
+			screenshot.show();
+			Frame();
+			Frame();
+			Sprite first = screenshot.polaroidImage.sprite;
+			Assert.True(first);
+			screenshot.show();
+			Frame();
+			Frame();
+			Assert.NotSame(first, screenshot.polaroidImage.sprite);
+			Assert.False(first);
+			Assert.False(first.texture);
 		}
 	}
 }

@@ -1,3 +1,6 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -44,6 +47,44 @@ namespace Game.Tests
 
 				Assert.DoesNotContain("TutorialLabel", play.Run("wait 3; screen; click MainMenuController.onMissionClick; wait 1; screen"));
 			}
+		}
+	}
+
+	/// <summary>Job 21: the tutorial manager alone.</summary>
+	public class TutorialManagerTests : GameTest
+	{
+		/// <summary>A step hidden before its delay has run out stays hidden; a step's elements go back
+		/// into their parent in their own order.</summary>
+		[Fact]
+		public void AHiddenStepStaysHiddenAndPutsItsElementsBack()
+		{
+			Transform parent = new GameObject("Parent").transform;
+			Transform[] children = "XABY".Select(c => new GameObject(c.ToString()).transform).ToArray();
+			foreach (Transform child in children) child.SetParent(parent);
+			TutorialManager tutorial = Make<TutorialManager>(t =>
+			{
+				t.animator = t.gameObject.AddComponent<Animator>();
+				t.tutorialLabel = new GameObject("Label").AddComponent<Text>();
+				t.tutorialAvatar = new GameObject("Avatar").AddComponent<Image>();
+				t.fadeMaskTransform = (RectTransform) new GameObject("Fade", typeof(RectTransform)).transform;
+				t.elementContainer = new GameObject("Container").transform;
+				t.steps = new[]
+				{
+					new TutorialStep { tutorialId = "late", tutorialElementToShow = new GameObject[0], elementToShow = new Transform[0] },
+					new TutorialStep { tutorialId = "two", tutorialElementToShow = new GameObject[0], elementToShow = new[] { children[1], children[2] }, parentContainer = parent },
+				};
+			});
+			tutorial.TryShowTutorialStep("late", 1);
+			tutorial.HideTutorial("late", null);
+			Host.Frame(1.5f);
+			Frame();
+			Assert.False(tutorial.animator.GetBool("show"));
+
+			tutorial.TryShowTutorialStep("two");
+			tutorial.ShowedHandler();
+			Assert.Equal(2, tutorial.elementContainer.childCount);
+			tutorial.HideTutorial("two", null);
+			Assert.Equal("XABY", string.Concat(children.OrderBy(child => child.GetSiblingIndex()).Select(child => child.name)));
 		}
 	}
 }

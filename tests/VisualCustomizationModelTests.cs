@@ -1,4 +1,6 @@
 using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -50,6 +52,20 @@ namespace Game.Tests
 			Assert.Equal(new[] { 11, 12 }, Enumerable.Range(0, 50).Select(_ => trails.getRandomLockedItemId()).Distinct().OrderBy(id => id));
 			trails.unlockItem(11);
 			Assert.Equal(new[] { 12 }, Enumerable.Range(0, 20).Select(_ => trails.getRandomLockedItemId()).Distinct());
+		}
+
+		/// <summary>A locked reward item shows its lock view; unlocked, its own sprite again.</summary>
+		[Fact]
+		public void AnUnlockedRewardItemShowsItsOwnSprite()
+		{
+			Make<DiamondsModel>();
+			CharactersModel.CharacterData data = new CharactersModel.CharacterData { id = 6, rewardItem = true, sprite = new Sprite(), lockView = new Sprite() };
+			VisualItemSelector selector = Make<VisualItemSelector>(s => { s.image = s.gameObject.AddComponent<Image>(); s.lockGameObject = new GameObject("Lock"); });
+			selector.setCharacterData(data);
+			selector.isLocked = true;
+			Assert.Same(data.lockView, selector.image.sprite);
+			selector.removeLock();
+			Assert.Same(data.sprite, selector.image.sprite);
 		}
 	}
 }

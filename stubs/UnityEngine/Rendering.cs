@@ -250,6 +250,15 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 	}
 
+	public enum EventType { Repaint = 7, Layout = 8 }
+
+	/// <summary>The GUI event that OnGUI is handling: the host runs OnGUI once a frame, for the repaint.</summary>
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public static class Gizmos
 	{
 		public static Color color;
