@@ -119,11 +119,14 @@ public class AnalyticsManager : MonoBehaviour {
 	#region sendCustomEvent
 
 	void sendCustomEvent(string eventName) {
+		if (GameController.i.devBuild) {
+			return;
+		}
 		Analytics.CustomEvent(eventName);
 	}
 
 	void sendCustomEvent(string eventName, Dictionary<string, object> parameters) {	
-		// Events with parameters are not sent at all while GameController.i.devBuild is set.
+		// No event, with parameters or without, is sent while GameController.i.devBuild is set.
 		if (GameController.i.devBuild) {
 			return;
 		}	

@@ -73,12 +73,17 @@ public class FriendSlotController : MonoBehaviour {
 	}
 	
 	private IEnumerator fetchProfilePic(string url) {
-		WWW www = new WWW(url);
-		yield return www;
-		profilePic = www.texture;
-		// Takes the bottom-left 50 by 50 pixels of the download; larger pictures are cropped, not
-		// scaled.
-		avatarImage.overrideSprite = Sprite.Create (profilePic, new Rect(0, 0, 50, 50), new Vector2(0.5f,0.5f));
+		using (WWW www = new WWW(url)) {
+			yield return www;
+			// A failed download keeps the slot's avatar as it is.
+			if (!string.IsNullOrEmpty(www.error)) {
+				yield break;
+			}
+			profilePic = www.texture;
+		}
+		// Takes the bottom-left 50 by 50 pixels of the download (all of a smaller one); larger
+		// pictures are cropped, not scaled.
+		avatarImage.overrideSprite = Sprite.Create (profilePic, new Rect(0, 0, Mathf.Min(50, profilePic.width), Mathf.Min(50, profilePic.height)), new Vector2(0.5f,0.5f));
 		App42Controller.addFacebookPic(facebookId, avatarImage.overrideSprite);
 	}
 }

@@ -241,16 +241,17 @@ public class GameProgressManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Wipes all prefs first. Any key absent from the JSON falls back to its default instead of
-    /// keeping the local value. Autosave stays off until every value is written, and then one
-    /// explicit PlayerPrefs.Save flushes them.
+    /// Wipes all prefs once the JSON has parsed; a text that does not parse throws and changes
+    /// nothing. Any key absent from the JSON, or a launch or gift time that is not a number, falls
+    /// back to its default instead of keeping the local value. Autosave stays off until every value
+    /// is written, and then one explicit PlayerPrefs.Save flushes them.
     /// </summary>
     public void LoadFromCloudSave(string jsonFile)
     {
+        JObject json = JSON.Parse(jsonFile);
+
         Prefs.DeleteAll();
         Prefs.autosave = false;
-
-        JObject json = JSON.Parse(jsonFile);
 
         
         if (HasKey(json, Prefs.NOTIFICATION_MESSAGES))
@@ -329,9 +330,9 @@ public class GameProgressManager : MonoBehaviour
             Prefs.saveApp42PlayerName(json[Prefs.APP42_PLAYER_NAME].Value);
         }
 
-        if (HasKey(json, Prefs.FIRST_GAME_LAUNCH_TIME))
+        if (HasKey(json, Prefs.FIRST_GAME_LAUNCH_TIME) && long.TryParse(json[Prefs.FIRST_GAME_LAUNCH_TIME], out long launchTime))
         {
-            Prefs.saveFirstGameLaunchTime(long.Parse(json[Prefs.FIRST_GAME_LAUNCH_TIME]));
+            Prefs.saveFirstGameLaunchTime(launchTime);
         }
 
         if (HasKey(json, Prefs.ASK_FOR_CONTROL_METHOD))
@@ -394,9 +395,9 @@ public class GameProgressManager : MonoBehaviour
             Prefs.saveShowUnlockHardMode(json[Prefs.UNLOCK_HARD_MODE_SHOW].AsBool);
         }
 
-        if (HasKey(json, Prefs.NEXT_GIFT_TIMESTAMP))
+        if (HasKey(json, Prefs.NEXT_GIFT_TIMESTAMP) && long.TryParse(json[Prefs.NEXT_GIFT_TIMESTAMP], out long giftTime))
         {
-            Prefs.saveNextGiftTimestamp(long.Parse(json[Prefs.NEXT_GIFT_TIMESTAMP]));
+            Prefs.saveNextGiftTimestamp(giftTime);
         }
 
         if (HasKey(json, Prefs.TWITTER_GIFT_RECEIVED))

@@ -132,7 +132,8 @@ public class SocialManager : MonoBehaviour
 	/// <summary>
 	/// Callback for the open started by SaveToCloud. It clears processing so the next save can
 	/// start. If the cloud play time differs from the last known local one and the save is not
-	/// forced, it reads the cloud copy and shows the popup instead of writing.
+	/// forced, it reads the cloud copy and shows the popup instead of writing. Where nothing is
+	/// written it hides the cloud icon itself.
 	/// </summary>
 	public void SavedGameOpened(SavedGameRequestStatus status, ISavedGameMetadata game) {
 		processing = false;
@@ -150,6 +151,8 @@ public class SocialManager : MonoBehaviour
 				);
 				GameProgressManager.i.lastConfigPlayTime = game.TotalTimePlayed;
 				GameProgressManager.i.showCloudInfoPopup(game.Description);
+				// Nothing is written, so no commit callback hides the cloud icon.
+				GameController.i.cloudSaveIcon.gameObject.SetActive(false);
 				return;
 			}
 
@@ -164,6 +167,10 @@ public class SocialManager : MonoBehaviour
 			((PlayGamesPlatform)Social.Active).SavedGame.CommitUpdate(game, updatedMetadata, savedData, SavedGameWritten);
 		}else{
 			Debug.LogWarning("Error opening game: " + status);
+			if(GameController.i != null)
+			{
+				GameController.i.cloudSaveIcon.gameObject.SetActive(false);
+			}
 		}
 	}
 

@@ -31,7 +31,7 @@ namespace Game.Tests
 
 		/// <summary>end_game names the mode; a Hard run has no level index and counts the pickups of the
 		/// skills that have a chance; a time attack run's score is its line, without pickups. A dev build
-		/// sends no event with parameters.</summary>
+		/// sends no event.</summary>
 		[Fact]
 		public void EndGameCarriesTheParametersOfItsModeAndSkills()
 		{

@@ -129,5 +129,22 @@ namespace Game.Tests
 			Assert.Empty(differ);
 			Assert.Equal(expected.AsObject().Count, restored.AsObject().Count);
 		}
+
+		/// <summary>A cloud copy that does not parse changes nothing; a gift time in it that is not a
+		/// number falls back to its default and the rest is restored.</summary>
+		[Fact]
+		public void ABrokenCloudCopyKeepsTheProgressAndABadGiftTimeFallsBack()
+		{
+			GameProgressManager sync = StartSync();
+			Prefs.saveDiamonds(42);
+			Host.AddScene("loading", () => { });
+			Assert.ThrowsAny<Exception>(() => sync.LoadFromCloudSave("Level 1 saved"));
+			Assert.Equal(42, Prefs.loadDiamonds());
+			Assert.True(Prefs.autosave);
+
+			sync.LoadFromCloudSave("{\"" + Prefs.DIAMONDS + "\": \"7\", \"" + Prefs.NEXT_GIFT_TIMESTAMP + "\": \"soon\"}");
+			Assert.Equal(7, Prefs.loadDiamonds());
+			Assert.True(Prefs.autosave);
+		}
 	}
 }

@@ -138,6 +138,32 @@ namespace Game.Tests
 			Assert.Equal("Me 800, Dave 1500", Board(dave, GameModel.GameMode.TimeAttack));
 		}
 
+		/// <summary>The boards load in turn, each once under its own mode: loadAllLeaderboards queues
+		/// the three; a load that the server fails is reported once and the next mode loads.</summary>
+		[Fact]
+		public void TheBoardsLoadInTurnEachUnderItsModeAndAFailedLoadOnce()
+		{
+			App42Controller me = Phone("111", "Me", 7, 8.75f, out _);
+			List<string> loads = new List<string>();
+			me.loadFriendsSuccess += (scores, mode) => loads.Add(mode + " " + string.Join(", ", scores.Select(s => s.GetValue())));
+			me.loadFriendsFail += (scores, mode) => loads.Add(mode + " failed");
+			me.loadAllLeaderboards();
+			Frames();
+			Assert.Equal(new[] { "Normal 7", "Hard 0", "TimeAttack 875" }, loads);
+
+			loads.Clear();
+			me.reloadLeaderboards();
+			// The server's answer to the Normal board is a failure.
+			Type server = typeof(App42Game).Assembly.GetType("com.shephertz.app42.paas.sdk.csharp.App42Server");
+			object answers = server.GetField("answers", BindingFlags.Instance | BindingFlags.NonPublic)
+				.GetValue(server.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+			((List<Action>) answers).Clear();
+			object response = typeof(App42Controller).GetField("fbLeaderboardResponse", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(me);
+			((com.shephertz.app42.paas.sdk.csharp.App42CallBack) response).OnException(new Exception("timeout"));
+			Frames();
+			Assert.Equal(new[] { "Normal failed", "Hard 0", "TimeAttack 875" }, loads);
+		}
+
 		public new void Dispose()
 		{
 			Environment.SetEnvironmentVariable("FB_USER_ID", null);

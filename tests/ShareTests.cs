@@ -13,12 +13,12 @@ namespace Game.Tests
 			using (Play play = new Play())
 			{
 				play.Run("wait 4; quit");
-				string run = play.Run("wait 3; click MainMenuController.onStartNormalGameClick; wait 1.5; swipe left; wait 0.5; swipe right; wait 0.5; "
+				string score = play.Run("wait 3; click MainMenuController.onStartNormalGameClick; wait 1.5; swipe left; wait 0.5; swipe right; wait 0.5; "
 					+ "swipe left; wait 0.5; swipe left; wait 0.5; swipe left; wait 3; click GameOverController.showShareHighscore; wait 1; screen; "
-					+ "click Screenshot.share; wait 1; click NormalStatsController.backToMenu; wait 3; "
-					+ "click LevelManager.AddFakeXP; click MainMenuController.onMissionClick; wait 2; click LevelUpView.onShareButtonClick; wait 2", devBuild: true);
+					+ "click Screenshot.share; wait 1; click NormalStatsController.backToMenu; wait 3");
+				// The level up comes from the dev build's button; a dev build sends no analytics.
+				string run = play.Run("wait 3; click LevelManager.AddFakeXP; click MainMenuController.onMissionClick; wait 2; click LevelUpView.onShareButtonClick; wait 2", devBuild: true);
 				int levelUp = run.IndexOf("click LevelUpView.onShareButtonClick");
-				string score = run.Substring(0, levelUp);
 				Assert.Contains("[Screen] ScreenshotScore: 3", score);
 				Assert.Contains("[Analytics] share_score", score);
 				Assert.Contains("[Android] startActivity android.content.Intent{createChooser(android.content.Intent{setAction(android.intent.action.SEND), "

@@ -284,6 +284,7 @@ public class App42Controller : MonoBehaviour {
 
 	void onFbLeaderboardResonseSuccess(object response) {
 		fbLeaderboardResponse.onSuccess -= onFbLeaderboardResonseSuccess;
+		fbLeaderboardResponse.onException -= onFbLeaderboardResponseFail;
 		if (leaderboardsByMode.ContainsKey(currentLoadingMode)) {
 			// The existing list is cleared and refilled, so listeners keeping a reference see the
 			// new contents.
@@ -296,11 +297,11 @@ public class App42Controller : MonoBehaviour {
 		if (currentLoadingMode == GameModel.GameMode.TimeAttack) {
 			foreach (Game.Score s in leaderboardsByMode[currentLoadingMode]) {
 				// The player's own Time Attack entry is remembered for later edits. If the local
-				// record beats it, the server copy is updated.
+				// record beats it, or it has no time (0), the server copy is updated.
 				if (s.GetFacebookProfile().GetId() == userName) {
 					timeAttackScore = s;
 					int score = Mathf.FloorToInt(timeModel.getTimeRecord(SocialManager.i.timeAttackLeaderboardLine) * 100);
-					if (score > 0 && timeAttackScore.GetValue() > score) {
+					if (score > 0 && (timeAttackScore.GetValue() == 0 || timeAttackScore.GetValue() > score)) {
 						timeAttackScore.SetValue(score);
 						if (scoreBoardService == null) {
 				    		scoreBoardService = serviceApi.BuildScoreBoardService();
@@ -384,12 +385,14 @@ public class App42Controller : MonoBehaviour {
 	}
 
 	public void loadAllLeaderboards() {
-		getLeaderboards(FacebookController.i.GetAccessToken, GameModel.GameMode.Normal, true);
-		getLeaderboards(FacebookController.i.GetAccessToken, GameModel.GameMode.Hard, true);
-		getLeaderboards(FacebookController.i.GetAccessToken, GameModel.GameMode.TimeAttack, true);
+		// The modes load one after another through the queue, as only one load is tracked at a time.
+		forceUpdate = true;
+		leaderboardToLoad = new List<GameModel.GameMode> { GameModel.GameMode.Normal, GameModel.GameMode.Hard, GameModel.GameMode.TimeAttack };
+		getNextLeaderboard();
 	}
 
 	void OnDestroy() {
+		FacebookController.i.initComplete -= onFacebookInitComplete;
 		FacebookController.i.success -= onFacebookConnectHandler;
 	}
 }

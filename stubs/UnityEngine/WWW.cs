@@ -2,10 +2,12 @@
 // at once with a blank picture (what FriendSlotController asks for is a profile picture).
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, System.IDisposable
 	{
 		public readonly string url;
 		public Texture2D texture { get; private set; }
+		/// <summary>The download never fails here: no error.</summary>
+		public string error { get { return null; } }
 
 		public WWW(string url)
 		{
@@ -15,5 +17,9 @@ namespace UnityEngine
 		}
 
 		public override bool keepWaiting { get { return false; } }
+
+		public void Dispose()
+		{
+		}
 	}
 }
