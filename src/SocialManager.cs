@@ -152,7 +152,10 @@ public class SocialManager : MonoBehaviour
 				GameProgressManager.i.lastConfigPlayTime = game.TotalTimePlayed;
 				GameProgressManager.i.showCloudInfoPopup(game.Description);
 				// Nothing is written, so no commit callback hides the cloud icon.
-				GameController.i.cloudSaveIcon.gameObject.SetActive(false);
+				if(GameController.i != null)
+				{
+					GameController.i.cloudSaveIcon.gameObject.SetActive(false);
+				}
 				return;
 			}
 

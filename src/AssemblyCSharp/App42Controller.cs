@@ -377,11 +377,9 @@ public class App42Controller : MonoBehaviour {
 	}
 
 	public void reloadLeaderboards() {
-		forceUpdate = true;
-		// Refills the queue with all modes and drops the cache, so every board is fetched again.
-		leaderboardToLoad = new List<GameModel.GameMode> { GameModel.GameMode.Normal, GameModel.GameMode.Hard, GameModel.GameMode.TimeAttack };	
+		// Drops the cache, then loads every board again through the queue.
 		leaderboardsByMode.Clear();
-		getNextLeaderboard();
+		loadAllLeaderboards();
 	}
 
 	public void loadAllLeaderboards() {
