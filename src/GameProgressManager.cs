@@ -229,7 +229,7 @@ public class GameProgressManager : MonoBehaviour
     /// <summary>
     /// A missing key must compare equal to null here. Every restore step below depends on it.
     /// </summary>
-    bool HasKey(JObject json, string key)
+    bool HasKey(JSONNode json, string key)
     {
         return json[key] != null ? true : false;
     }
@@ -248,7 +248,7 @@ public class GameProgressManager : MonoBehaviour
     /// </summary>
     public void LoadFromCloudSave(string jsonFile)
     {
-        JObject json = JSON.Parse(jsonFile);
+        JSONNode json = JSON.Parse(jsonFile);
 
         Prefs.DeleteAll();
         Prefs.autosave = false;

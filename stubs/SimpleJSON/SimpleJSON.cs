@@ -12,9 +12,9 @@ namespace SimpleJSON
 		/// <summary>
 		/// Parses a JSON object. A text that is not an object throws.
 		/// </summary>
-		public static JObject Parse(string text)
+		public static JSONNode Parse(string text)
 		{
-			return new JObject((JsonObject) JsonNode.Parse(text));
+			return new JSONClass((JsonObject) JsonNode.Parse(text));
 		}
 	}
 
@@ -103,15 +103,15 @@ namespace SimpleJSON
 	}
 
 	/// <summary>
-	/// A JSON object: the type that JSON.Parse answers.
+	/// A JSON object: the node that JSON.Parse answers, and the one that is built with Add.
 	/// </summary>
-	public class JObject : JSONNode
+	public class JSONClass : JSONNode
 	{
-		public JObject() : base(new JsonObject())
+		public JSONClass() : base(new JsonObject())
 		{
 		}
 
-		public JObject(JsonObject node) : base(node)
+		public JSONClass(JsonObject node) : base(node)
 		{
 		}
 
@@ -119,12 +119,5 @@ namespace SimpleJSON
 		{
 			((JsonObject) node)[key] = value;
 		}
-	}
-
-	/// <summary>
-	/// SimpleJSON's name for an object node that is being built.
-	/// </summary>
-	public class JSONClass : JObject
-	{
 	}
 }
