@@ -231,7 +231,7 @@ public class GameProgressManager : MonoBehaviour
     /// </summary>
     bool HasKey(JSONNode json, string key)
     {
-        return json[key] != null ? true : false;
+        return json[key] != null;
     }
 
     private void Update()

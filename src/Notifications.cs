@@ -56,13 +56,13 @@ public class Notifications : MonoBehaviour
 		}
 		if (target == Target.Upgrade) {
 			count = getAvailableSkillCount();
-			return count > 0 ? true : false;
+			return count > 0;
 		}
 
         if(target == Target.Missions)
         {
             count = MissionManager.i.MissionToClaimCount();
-            return count > 0 ? true : false;
+            return count > 0;
         }
 
         if (target == Target.Store) {
@@ -80,7 +80,7 @@ public class Notifications : MonoBehaviour
 				count++;
 			}
 		}
-		return count > 0 ? true : false;
+		return count > 0;
     }
 
     private int getAvailableSkillCount()
@@ -163,12 +163,11 @@ public class Notifications : MonoBehaviour
 	}
 
 	bool isModeUnlocked() {
-		var modeUnlocked = Prefs.loadShowUnlockTimeAttack() || Prefs.loadShowUnlockHardMode();
-		return modeUnlocked ? true : false;	
+		return Prefs.loadShowUnlockTimeAttack() || Prefs.loadShowUnlockHardMode();
 	}
 
 	bool isFreeGift() {
-		return GiftModel.i.isFreeGiftAvailable() ? true : false;
+		return GiftModel.i.isFreeGiftAvailable();
 	}
 
 	/// <summary>
