@@ -65,7 +65,7 @@ public class MissionView : BackViewBehaviour
             // This runs every frame once the bar has caught up.
             LevelManager.i.showLevelUpView();
         }
-        xpBarImage.fillAmount = (float)(actualXp / nextXp);
+        xpBarImage.fillAmount = actualXp / nextXp;
         if (LevelManager.i.CurrentLevel.levelNo >= LevelManager.i.maxLevel) {
             levelPercentProgress.text = I2.Loc.ScriptLocalization.Get("MAXED");
         } else {

@@ -46,7 +46,7 @@ public class TimeStatsController : Popup
     {
         registerPopup();
         // The localized format takes the colour as hex in slot 0 and the current line in slot 1.
-        distanceText.text = string.Format(ScriptLocalization.Get("TIME_STATS_DISTANCE"), GameModel.colorToHex((Color32) colorNormal),
+        distanceText.text = string.Format(ScriptLocalization.Get("TIME_STATS_DISTANCE"), GameModel.colorToHex(colorNormal),
             gameController.getCurrentLine());
         timeText.text = gameController.getRunTimerText();
 

@@ -83,7 +83,7 @@ public abstract class VisualItemList<T> : MonoBehaviour
 
         Vector3 newPos = new Vector3(110 + row*130, col*-(140) - 50, 0);
 
-        GameObject selector = (GameObject)Instantiate(selectorPrefab, newPos, Quaternion.identity);
+        GameObject selector = Instantiate(selectorPrefab, newPos, Quaternion.identity);
 
         selector.transform.SetParent(container.transform, false);
 
