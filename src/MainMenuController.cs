@@ -233,8 +233,7 @@ public class MainMenuController : MonoBehaviour
 			// A time above the target shrinks the bar in proportion. With a target of 30, a time
 			// of 45 gives 1 - 15/30 = 0.5 and a time of 60 gives 0. No recorded time gives an
 			// empty bar.
-			float value = (achievement.progress == 0f) ? 0f : 1f - (achievement.progress - achievement.targetTime) / achievement.targetTime;
-			timeAttackButtonProgressBar.fillAmount = value;
+			timeAttackButtonProgressBar.fillAmount = (achievement.progress == 0f) ? 0f : 1f - (achievement.progress - achievement.targetTime) / achievement.targetTime;
 		}
 	} // setupTimeAttackButton()
 

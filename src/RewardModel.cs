@@ -54,22 +54,19 @@ public class RewardModel {
             break;
 
             case RewardType.SPECIFIC_CHARACTER:
-                var specificCharacterId = rewardModel.rewardValue;
-                setRewardObject(ref rewardObject, CharactersModel.i.getItemById(specificCharacterId));
+                setRewardObject(ref rewardObject, CharactersModel.i.getItemById(rewardModel.rewardValue));
                 CharactersModel.i.unlockItem(rewardModel.rewardValue);
                 CharactersModel.i.saveAndSelectItem(rewardModel.rewardValue);
                 MainMenuController.i.updateCurrentCharacter();
             break;
             case RewardType.SPECIFIC_HELMET:
-                var specificHelmetId = rewardModel.rewardValue;
-                setRewardObject(ref rewardObject, ShieldVisualModel.i.getItemById(specificHelmetId));
+                setRewardObject(ref rewardObject, ShieldVisualModel.i.getItemById(rewardModel.rewardValue));
                 ShieldVisualModel.i.unlockItem(rewardModel.rewardValue);
                 ShieldVisualModel.i.saveAndSelectItem(rewardModel.rewardValue);
                 MainMenuController.i.updateCurrentCharacter();
             break;
             case RewardType.SPECIFIC_TRAIL:
-                var specificTrailId = rewardModel.rewardValue;
-                setRewardObject(ref rewardObject, TrailsModel.i.getItemById(specificTrailId));
+                setRewardObject(ref rewardObject, TrailsModel.i.getItemById(rewardModel.rewardValue));
                 TrailsModel.i.unlockItem(rewardModel.rewardValue);
                 TrailsModel.i.saveAndSelectItem(rewardModel.rewardValue);
             break;

@@ -132,9 +132,7 @@ public class Screenshot : MonoBehaviour
         // 1080x810, with startY = (1920 - 810) / 2 = 555.
         float bigHeight = width * 0.75f;
         float startY = (height - bigHeight) / 2f;
-        Sprite sprite = Sprite.Create(screenshotTexture, new Rect(startX, startY, bigWidth, bigHeight), new Vector2(0.5f, 0.5f));
-
-        polaroidImage.sprite = sprite;
+        polaroidImage.sprite = Sprite.Create(screenshotTexture, new Rect(startX, startY, bigWidth, bigHeight), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>

@@ -10,9 +10,7 @@ public class ShieldModel : MonoBehaviour
 
     private void loadCount()
     {
-        int savedCount = Prefs.loadShieldCount();
-
-        shieldCount = savedCount;
+        shieldCount = Prefs.loadShieldCount();
     }
 
     private void saveCount()
