@@ -120,13 +120,13 @@ public class GameOverController : MonoBehaviour {
 			normalStatsController.show();
         }
 
-        // shouldBeMarked fills itr, which is shown as the count on every badge. Otherwise all
+        // shouldBeMarked fills notificationCount, which is shown as the count on every badge. Otherwise all
         // badges are hidden.
-        int itr = 0;
-        if (Notifications.i.shouldBeMarked(Notifications.Target.BackToMenu, ref itr)) {
+        int notificationCount = 0;
+        if (Notifications.i.shouldBeMarked(Notifications.Target.BackToMenu, ref notificationCount)) {
             foreach(NotificationIconController notificationIconController in notificationIconControllers) {
                 notificationIconController.gameObject.SetActive(true);
-                notificationIconController.SetNotificationCount(itr);
+                notificationIconController.SetNotificationCount(notificationCount);
             }
         }
         else {

@@ -67,26 +67,26 @@ public class MissionSlot : MonoBehaviour
         // Stars are laid out by reward: 1 is centred, 2 sit 40 apart, and 3 form a triangle. Only
         // rewards of 1 to 3 create any stars.
         if (missionModel.reward == 1) {
-            var star1 = Instantiate(starPrefab);
-            star1.transform.SetParent(starsContainer.transform, false);
-            star1.transform.localPosition = new Vector3(0, -15, 0);
+            var star = Instantiate(starPrefab);
+            star.transform.SetParent(starsContainer.transform, false);
+            star.transform.localPosition = new Vector3(0, -15, 0);
         } else if (missionModel.reward == 2) {
-            var star1 = Instantiate(starPrefab);
-            star1.transform.SetParent(starsContainer.transform, false);
-            star1.transform.localPosition = new Vector3(-20, -15, 0);
-            star1 = Instantiate(starPrefab);
-            star1.transform.SetParent(starsContainer.transform, false);
-            star1.transform.localPosition = new Vector3(20, -15, 0);
+            var star = Instantiate(starPrefab);
+            star.transform.SetParent(starsContainer.transform, false);
+            star.transform.localPosition = new Vector3(-20, -15, 0);
+            star = Instantiate(starPrefab);
+            star.transform.SetParent(starsContainer.transform, false);
+            star.transform.localPosition = new Vector3(20, -15, 0);
         } else if (missionModel.reward == 3) {
-            var star1 = Instantiate(starPrefab);;
-            star1.transform.SetParent(starsContainer.transform, false);
-            star1.transform.localPosition = new Vector3(0, 0, 0);
-            star1 = Instantiate(starPrefab);
-            star1.transform.SetParent(starsContainer.transform, false);
-            star1.transform.localPosition = new Vector3(-20, -30, 0);
-            star1 = Instantiate(starPrefab);
-            star1.transform.SetParent(starsContainer.transform, false);
-            star1.transform.localPosition = new Vector3(20, -30, 0);
+            var star = Instantiate(starPrefab);
+            star.transform.SetParent(starsContainer.transform, false);
+            star.transform.localPosition = new Vector3(0, 0, 0);
+            star = Instantiate(starPrefab);
+            star.transform.SetParent(starsContainer.transform, false);
+            star.transform.localPosition = new Vector3(-20, -30, 0);
+            star = Instantiate(starPrefab);
+            star.transform.SetParent(starsContainer.transform, false);
+            star.transform.localPosition = new Vector3(20, -30, 0);
         }
     }
 
@@ -111,8 +111,8 @@ public class MissionSlot : MonoBehaviour
     /// The slot hides when the last star reaches the centre. The count is compared with reward, so
     /// it must match the number of stars InitStars created.
     /// </summary>
-    private void starAnimationCenteredHandler(MissionRewardStarController currentStartController) {
-        currentStartController.centered -= new MissionRewardStarController.RewardStarDelegate(this.starAnimationCenteredHandler);
+    private void starAnimationCenteredHandler(MissionRewardStarController currentStarController) {
+        currentStarController.centered -= new MissionRewardStarController.RewardStarDelegate(this.starAnimationCenteredHandler);
         centeredStarCount++;
         if (centeredStarCount == missionModel.reward) {
             this.hideMissionSlot();

@@ -16,9 +16,9 @@ public class MusicButton : MonoBehaviour
 	/// <summary>
 	/// Any state other than On shows the muted icon.
 	/// </summary>
-	void setStateIcon(SoundModel.SoundState muteState)
+	void setStateIcon(SoundModel.SoundState musicState)
 	{
-		switch (muteState)
+		switch (musicState)
 		{
 			case SoundModel.SoundState.Mute:
 			default:
@@ -33,10 +33,10 @@ public class MusicButton : MonoBehaviour
 	public void onClick()
 	{
 		GameMenuController.playClickSound ();
-		var soundState = soundModel.getMusicState();		
+		var musicState = soundModel.getMusicState();		
 		SoundModel.SoundState state;		
 		// On becomes Mute, and every other state becomes On.
-		switch (soundState)
+		switch (musicState)
 		{
 			case SoundModel.SoundState.Mute:
 				state = SoundModel.SoundState.On;

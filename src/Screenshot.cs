@@ -212,7 +212,7 @@ public class Screenshot : MonoBehaviour
             RenderTexture.active = null;
             Destroy(renderTexture);
     
-            string giveText="Level Up in #JumpingJoe! #ZentaDor";
+            string shareText="Level Up in #JumpingJoe! #ZentaDor";
             string screenShotPath = writeLevelUpScreenshotToFile();
             
             AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent");
@@ -223,7 +223,7 @@ public class Screenshot : MonoBehaviour
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + screenShotPath);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             intentObject.Call<AndroidJavaObject>("setType", "image/png");
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), giveText + " Google Play: " + GameController.i.androidStoreUrl);
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText + " Google Play: " + GameController.i.androidStoreUrl);
             
             AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject> ("currentActivity");

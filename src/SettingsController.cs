@@ -11,7 +11,7 @@ public class SettingsController : MonoBehaviour {
   /// Values of the "state" animator parameter: 0 hides and 1 shows.
   /// </summary>
   private static int ANIM_PREF_STATE_HIDE = 0;
-  private static string ANIMP_PREF_STATE_KEY = "state";
+  private static string ANIM_PREF_STATE_KEY = "state";
   private static int ANIM_PREF_STATE_SHOW = 1;
 
   void Awake ()
@@ -29,12 +29,12 @@ public class SettingsController : MonoBehaviour {
 
   public void show()
   {
-    animator.SetInteger(ANIMP_PREF_STATE_KEY, ANIM_PREF_STATE_SHOW);
+    animator.SetInteger(ANIM_PREF_STATE_KEY, ANIM_PREF_STATE_SHOW);
   }
 
   public void hide()
   {
-    animator.SetInteger(ANIMP_PREF_STATE_KEY, ANIM_PREF_STATE_HIDE);
+    animator.SetInteger(ANIM_PREF_STATE_KEY, ANIM_PREF_STATE_HIDE);
   }
 
   /// <summary>
