@@ -132,9 +132,7 @@ public class Screenshot : MonoBehaviour
         // 1080x810, with startY = (1920 - 810) / 2 = 555.
         float bigHeight = width * 0.75f;
         float startY = (height - bigHeight) / 2f;
-        Sprite sprite = Sprite.Create(screenshotTexture, new Rect(startX, startY, bigWidth, bigHeight), new Vector2(0.5f, 0.5f));
-
-        polaroidImage.sprite = sprite;
+        polaroidImage.sprite = Sprite.Create(screenshotTexture, new Rect(startX, startY, bigWidth, bigHeight), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>
@@ -214,7 +212,7 @@ public class Screenshot : MonoBehaviour
             RenderTexture.active = null;
             Destroy(renderTexture);
     
-            string giveText="Level Up in #JumpingJoe! #ZentaDor";
+            string shareText="Level Up in #JumpingJoe! #ZentaDor";
             string screenShotPath = writeLevelUpScreenshotToFile();
             
             AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent");
@@ -225,7 +223,7 @@ public class Screenshot : MonoBehaviour
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + screenShotPath);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             intentObject.Call<AndroidJavaObject>("setType", "image/png");
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), giveText + " Google Play: " + GameController.i.androidStoreUrl);
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText + " Google Play: " + GameController.i.androidStoreUrl);
             
             AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject> ("currentActivity");
