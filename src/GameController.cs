@@ -893,8 +893,8 @@ public class GameController : MonoBehaviour
 			line = buildLine(lineNumber, lineLevelNumber);
 		}
 
-		bool isOddLine = (lineNumber % 2) == 0;
-		float lineStartX = isOddLine ? -6 : -9;
+		bool isEvenLine = (lineNumber % 2) == 0;
+		float lineStartX = isEvenLine ? -6 : -9;
 
 		// Start begins at the last index and end at 0, so the first brick sets both. The span
 		// covers normal bricks, spikes and moving spikes. Example: bricks at 1 and 2 on an even
