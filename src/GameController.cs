@@ -931,20 +931,20 @@ public class GameController : MonoBehaviour
 			}
 		}
 
-		GameObject rightBorderPrefab = borderSets[levelConfig.borderSetIndex].borders[Random.Range(0, borderSets[levelConfig.borderSetIndex].borders.Length)];
 		GameObject leftBorderPrefab = borderSets[levelConfig.borderSetIndex].borders[Random.Range(0, borderSets[levelConfig.borderSetIndex].borders.Length)];
+		GameObject rightBorderPrefab = borderSets[levelConfig.borderSetIndex].borders[Random.Range(0, borderSets[levelConfig.borderSetIndex].borders.Length)];
 
-		// The border held in borderRight* is the lower-x one, 20 units left of the first brick and
+		// The left border sits 20 units left of the first brick and
 		// no lower than -23.6. The other sits 20 units right of the last brick and no higher than
 		// 24.2. Example: even line, first brick 1 gives -6 - 20 + 6 = -20.
-		float borderRightPositionX = Mathf.Max(-23.6f, lineStartX - 20f + (narrowestPassageStart * 6));
-		float borderLeftPositionX = Mathf.Min(24.2f, lineStartX + 20f + (narrowestPassageEnd * 6));
-
-		GameObject borderRightRef = (GameObject) Instantiate(rightBorderPrefab, new Vector3 (borderRightPositionX, y, rightBorderPrefab.transform.position.z), Quaternion.identity);
-		borderRightRef.transform.parent = this.gameObject.transform;
+		float borderLeftPositionX = Mathf.Max(-23.6f, lineStartX - 20f + (narrowestPassageStart * 6));
+		float borderRightPositionX = Mathf.Min(24.2f, lineStartX + 20f + (narrowestPassageEnd * 6));
 
 		GameObject borderLeftRef = (GameObject) Instantiate(leftBorderPrefab, new Vector3 (borderLeftPositionX, y, leftBorderPrefab.transform.position.z), Quaternion.identity);
 		borderLeftRef.transform.parent = this.gameObject.transform;
+
+		GameObject borderRightRef = (GameObject) Instantiate(rightBorderPrefab, new Vector3 (borderRightPositionX, y, rightBorderPrefab.transform.position.z), Quaternion.identity);
+		borderRightRef.transform.parent = this.gameObject.transform;
 
 
 		//Generate Floater
@@ -982,7 +982,7 @@ public class GameController : MonoBehaviour
 		{
 			GameObject crusherBlockPrefabGameObject = (GameObject) Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
 			crusherBlockPrefabGameObject.transform.parent = this.gameObject.transform;
-			crusherBlockPrefabGameObject.GetComponent<CrusherBlock>().setBorders(borderRightPositionX, borderLeftPositionX);
+			crusherBlockPrefabGameObject.GetComponent<CrusherBlock>().setBorders(borderLeftPositionX, borderRightPositionX);
 		}
 		else if (lineNumber > 1 && rollCannonChance(lineLevelNumber, isNarrowPassage))
 		{
@@ -993,11 +993,11 @@ public class GameController : MonoBehaviour
 			float cannonPositionX;
 			if (direction == 1)
 			{
-				cannonPositionX = borderRightPositionX + 10;
+				cannonPositionX = borderLeftPositionX + 10;
 			}
 			else
 			{
-				cannonPositionX = borderLeftPositionX - 10;
+				cannonPositionX = borderRightPositionX - 10;
 			}
 			
 			GameObject cannonGameObject = (GameObject) Instantiate(levelConfig.cannonPrefab, new Vector3 (cannonPositionX, y + 1, levelConfig.cannonPrefab.transform.position.z), Quaternion.identity);
@@ -1012,11 +1012,11 @@ public class GameController : MonoBehaviour
 			float volcanoPositionX;
 			if (camnonDirection == 1)
 			{
-				volcanoPositionX = borderRightPositionX + 11;
+				volcanoPositionX = borderLeftPositionX + 11;
 			}
 			else
 			{
-				volcanoPositionX = borderLeftPositionX - 11;
+				volcanoPositionX = borderRightPositionX - 11;
 			}
 
 			GameObject volcanoGameObject = (GameObject) Instantiate(levelConfig.volcanoPrefab, new Vector3 (volcanoPositionX, y + 0.7f, levelConfig.volcanoPrefab.transform.position.z), Quaternion.identity);
