@@ -1007,10 +1007,10 @@ public class GameController : MonoBehaviour
 		}
 		else if (lineNumber > 1 && rollVolcanoChance(lineLevelNumber, isNarrowPassage))
 		{
-			int camnonDirection = Random.Range(0, 2) == 0 ? -1 : 1;
+			int volcanoDirection = Random.Range(0, 2) == 0 ? -1 : 1;
 
 			float volcanoPositionX;
-			if (camnonDirection == 1)
+			if (volcanoDirection == 1)
 			{
 				volcanoPositionX = borderLeftPositionX + 11;
 			}
@@ -1020,7 +1020,7 @@ public class GameController : MonoBehaviour
 			}
 
 			GameObject volcanoGameObject = (GameObject) Instantiate(levelConfig.volcanoPrefab, new Vector3 (volcanoPositionX, y + 0.7f, levelConfig.volcanoPrefab.transform.position.z), Quaternion.identity);
-			volcanoGameObject.transform.localScale = new Vector3(camnonDirection, 1, 1);
+			volcanoGameObject.transform.localScale = new Vector3(volcanoDirection, 1, 1);
 			volcanoGameObject.transform.parent = this.gameObject.transform;
 			float volcanoSleepTime = Random.Range(levelConfig.volcanoSleepMin, levelConfig.volcanoSleepMax);
 			volcanoGameObject.GetComponent<Volcano>().setSleepTime(volcanoSleepTime);
