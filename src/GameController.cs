@@ -1064,7 +1064,7 @@ public class GameController : MonoBehaviour
 			}
 
 			GameObject highscoreMarkerObject = Instantiate(highscoreLine, new Vector3(highscoreLinePositionX, y - 0.1f, highscoreLine.transform.position.z), Quaternion.identity) as GameObject;
-			highscoreMarkerObject.GetComponent<HighscoreMark>().setTest(score.GetFacebookProfile().GetName());
+			highscoreMarkerObject.GetComponent<HighscoreMark>().setText(score.GetFacebookProfile().GetName());
 		}
 
 		if (GameModel.isTimeAttackGame() && lineNumber % GameModel.LINES_PER_CHECKPOINT == 0)

@@ -32,7 +32,7 @@ public class HighscoreMark : MonoBehaviour {
 		line.SetColors(lineColor, lineColor);
 	}
 
-	public void setTest(string newText) {
+	public void setText(string newText) {
 		textMesh.text = newText;
 	}
 }
