@@ -39,7 +39,7 @@ public class CameraController : MonoBehaviour {
 
     float zoomStartedAt;
     float zoomRemainedDuration;
-    float zoomZoomTimer;
+    float zoomOutTimer;
 
     public bool ZoomEnabled
     {
@@ -114,8 +114,8 @@ public class CameraController : MonoBehaviour {
         // After zooming in, the size returns from zoomCameraSize to cameraSize over the time left.
         // For a 5 s zoom that took 1 s to reach, this is 4 s.
         if (zoomEnabled && zoomFinished) {
-            zoomZoomTimer += Time.deltaTime;
-            size = Mathf.Lerp(zoomCameraSize, cameraSize, zoomZoomTimer / zoomRemainedDuration);
+            zoomOutTimer += Time.deltaTime;
+            size = Mathf.Lerp(zoomCameraSize, cameraSize, zoomOutTimer / zoomRemainedDuration);
             cam.orthographicSize = size;
         } else if (targetSize != size) {
             size = Mathf.SmoothDamp(
@@ -128,7 +128,7 @@ public class CameraController : MonoBehaviour {
             if (zoomEnabled && Mathf.Abs(size - targetSize) < 0.01f) {
                 zoomFinished = true;
                 zoomRemainedDuration = skillsModel.getZoomDuration() - (Time.time - zoomStartedAt);
-                zoomZoomTimer = 0;
+                zoomOutTimer = 0;
             }
 
             cam.orthographicSize = size;
