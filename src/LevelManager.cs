@@ -179,8 +179,8 @@ public class LevelManager : MonoBehaviour, IDestroyObject
 	}
 	
 	public void AddFakeXP () {
-		bool somethingElse = false;
-		AddXp (fakeXpValue, ref somethingElse);
+		bool levelUp = false;
+		AddXp (fakeXpValue, ref levelUp);
 	}
 	
 	public void GenerateLevels () {
