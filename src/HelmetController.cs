@@ -43,12 +43,12 @@ public class HelmetController : MonoBehaviour {
 		fragmentsContainer.transform.parent = null;
 		spriteContainer.SetActive(false);
 		fragmentsContainer.SetActive (true);
-		Rigidbody2D rLeft = fragmentLeft.GetComponent<Rigidbody2D>();
-		rLeft.AddForce(new Vector2(Random.Range(-100f,-50f), Random.Range(50f,100f)));
-		rLeft.AddTorque(100);
-		rLeft = fragmentRight.GetComponent<Rigidbody2D>();
-		rLeft.AddForce(new Vector2(Random.Range(50f,100f), Random.Range(50f,100f)));
-		rLeft.AddTorque(-100);
+		Rigidbody2D fragmentBody = fragmentLeft.GetComponent<Rigidbody2D>();
+		fragmentBody.AddForce(new Vector2(Random.Range(-100f,-50f), Random.Range(50f,100f)));
+		fragmentBody.AddTorque(100);
+		fragmentBody = fragmentRight.GetComponent<Rigidbody2D>();
+		fragmentBody.AddForce(new Vector2(Random.Range(50f,100f), Random.Range(50f,100f)));
+		fragmentBody.AddTorque(-100);
 	}
 	
 	public void hide() {
