@@ -23,18 +23,18 @@ public class Bat : Spikes {
         // The phase advances by speed / rangeX radians per second. With speed 2 and rangeX 4 that
         // is 0.5 rad/s, one loop every ~12.6 s.
         if (rangeX != 0) t += speed / rangeX * Time.fixedDeltaTime;
-        // yy drives the x offset, in [-rangeX, rangeX]. xx drives the y offset.
-        var yy = rangeX * Mathf.Sin(t);
-        var xx = rangeX * Mathf.Sin(t) * Mathf.Cos(t);
+        // offsetX lies in [-rangeX, rangeX].
+        var offsetX = rangeX * Mathf.Sin(t);
+        var offsetY = rangeX * Mathf.Sin(t) * Mathf.Cos(t);
         if (rangeX == 0) {
-            xx = 0;
+            offsetY = 0;
         } else {
-            // This equals xx * rangeY / rangeX, which maps sin·cos from ±rangeX/2 to ±rangeY/2.
+            // This equals offsetY * rangeY / rangeX, which maps sin·cos from ±rangeX/2 to ±rangeY/2.
             // With rangeX 4 and rangeY 2, the peak is 1.
-            xx = (xx + rangeX) * rangeY / rangeX - rangeY;
+            offsetY = (offsetY + rangeX) * rangeY / rangeX - rangeY;
         }
         
-        transform.position = new Vector3(basePosition.x + yy, basePosition.y + xx, transform.position.z);
+        transform.position = new Vector3(basePosition.x + offsetX, basePosition.y + offsetY, transform.position.z);
     }
 
     public void onCollide(Collider2D collider) {
