@@ -673,7 +673,7 @@ public class GameController : MonoBehaviour
 		{
 			do 
 			{
-				position = Random.Range(0, 4);
+				position = Random.Range(0, GameModel.BRICKS_PER_LINE);
 			} while (line[position] != GameModel.BRICK_NORMAL);
 		}
 
@@ -1108,7 +1108,7 @@ public class GameController : MonoBehaviour
 		GameModel.shuffleArray(emptyBricks);
 
 		// Entries with no brick stay at the enum default, none.
-		Pickups[] pickups = new Pickups[4];
+		Pickups[] pickups = new Pickups[GameModel.BRICKS_PER_LINE];
 
 		foreach (int position in emptyBricks)
 		{
@@ -2130,8 +2130,7 @@ public class GameController : MonoBehaviour
 			FacebookController.i.InitFacebook();
 		}
 
-		// -1 is SleepTimeout.NeverSleep.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		GetComponent<Fading>().BeginFade(-1, 1);
 	}
 
