@@ -86,7 +86,7 @@ public class InputController : MonoBehaviour {
 			// Each call uses at most one queued move. A value of 0 means left and any other value
 			// means right.
 			if (inputBuffer.Count > 0) {
-				if ((int) inputBuffer.Dequeue () == 0) {
+				if ((int) inputBuffer.Dequeue () == (int) ControlCommand.Type.Left) {
 					moveLeft ();
 				}
 				
