@@ -60,7 +60,7 @@ public class Cannon : MonoBehaviour, Explodable {
             shootParticles.Play();
             // Spawns 3 units ahead in the facing direction and keeps the prefab's z.
             var position = new Vector3(transform.position.x + 3 * direction, transform.position.y, cannonBallPrefab.transform.position.z);
-            GameObject cannonball = (GameObject) Instantiate(cannonBallPrefab, position, Quaternion.identity);
+            GameObject cannonball = Instantiate(cannonBallPrefab, position, Quaternion.identity);
             cannonball.transform.parent = GameController.i.transform;
             cannonball.GetComponent<CannonBall>().setDirection(direction);
         }

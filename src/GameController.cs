@@ -841,7 +841,7 @@ public class GameController : MonoBehaviour
 	{
 		Vector3 position = getBrickVector(lineNumber, brickPosition, prefab.transform.position.z);
 
-		GameObject pickup = (GameObject) Instantiate(prefab, position, Quaternion.identity);
+		GameObject pickup = Instantiate(prefab, position, Quaternion.identity);
 		pickup.transform.parent = this.gameObject.transform;
 	}
 
@@ -913,19 +913,19 @@ public class GameController : MonoBehaviour
 				narrowestPassageEnd = w;
 
 				GameObject block = brickSets[levelConfig.brickSetIndex].bricks[Random.Range(0, brickSets[levelConfig.brickSetIndex].bricks.Length)];
-				GameObject blockRef = (GameObject) Instantiate(block, new Vector3 (lineStartX + (w * 6) , y, block.transform.position.z), Quaternion.identity);
+				GameObject blockRef = Instantiate(block, new Vector3 (lineStartX + (w * 6) , y, block.transform.position.z), Quaternion.identity);
 				blockRef.transform.parent = this.gameObject.transform;
 			}
 
 			if (line[w] == GameModel.BRICK_SPIKE)
 			{
-				GameObject blockRef = (GameObject) Instantiate(spikesPrefab, new Vector3 (lineStartX + (w * 6) , y, spikesPrefab.transform.position.z), Quaternion.identity);
+				GameObject blockRef = Instantiate(spikesPrefab, new Vector3 (lineStartX + (w * 6) , y, spikesPrefab.transform.position.z), Quaternion.identity);
 				blockRef.transform.parent = this.gameObject.transform;
 			}
 
 			if (line[w] == GameModel.BRICK_MOVING_SPIKE)
 			{
-				GameObject blockRef = (GameObject) Instantiate(movingSpikesPrefab, new Vector3 (lineStartX + (w * 6) , y, movingSpikesPrefab.transform.position.z), Quaternion.identity);
+				GameObject blockRef = Instantiate(movingSpikesPrefab, new Vector3 (lineStartX + (w * 6) , y, movingSpikesPrefab.transform.position.z), Quaternion.identity);
 				blockRef.GetComponent<MovingSpikes>().setLineNumber(lineNumber);
 				blockRef.transform.parent = this.gameObject.transform;
 			}
@@ -940,10 +940,10 @@ public class GameController : MonoBehaviour
 		float borderLeftPositionX = Mathf.Max(-23.6f, lineStartX - 20f + (narrowestPassageStart * 6));
 		float borderRightPositionX = Mathf.Min(24.2f, lineStartX + 20f + (narrowestPassageEnd * 6));
 
-		GameObject borderLeftRef = (GameObject) Instantiate(leftBorderPrefab, new Vector3 (borderLeftPositionX, y, leftBorderPrefab.transform.position.z), Quaternion.identity);
+		GameObject borderLeftRef = Instantiate(leftBorderPrefab, new Vector3 (borderLeftPositionX, y, leftBorderPrefab.transform.position.z), Quaternion.identity);
 		borderLeftRef.transform.parent = this.gameObject.transform;
 
-		GameObject borderRightRef = (GameObject) Instantiate(rightBorderPrefab, new Vector3 (borderRightPositionX, y, rightBorderPrefab.transform.position.z), Quaternion.identity);
+		GameObject borderRightRef = Instantiate(rightBorderPrefab, new Vector3 (borderRightPositionX, y, rightBorderPrefab.transform.position.z), Quaternion.identity);
 		borderRightRef.transform.parent = this.gameObject.transform;
 
 
@@ -955,7 +955,7 @@ public class GameController : MonoBehaviour
 			GameObject floaterPrefab = levelConfig.floaterPrefab[Random.Range(0, levelConfig.floaterPrefab.Length)];
 			float floaterPositionX = Random.Range(lineStartX + (narrowestPassageStart * 6) + 1, lineStartX + (narrowestPassageEnd * 6) - 1);
 
-			GameObject floaterRef = (GameObject) Instantiate(floaterPrefab, new Vector3 (floaterPositionX, y + 1.5f, floaterPrefab.transform.position.z), Quaternion.identity);
+			GameObject floaterRef = Instantiate(floaterPrefab, new Vector3 (floaterPositionX, y + 1.5f, floaterPrefab.transform.position.z), Quaternion.identity);
 			floaterRef.transform.parent = this.gameObject.transform;
 
 		}
@@ -969,7 +969,7 @@ public class GameController : MonoBehaviour
 			for(int batCount = 0; batCount < levelConfig.batsCount; batCount++)
 			{
 				GameObject batPrefab = levelConfig.batPrefab;
-				GameObject batRef = (GameObject) Instantiate(batPrefab, new Vector3 (batLineCenterPositionX, y - 0.5f, batPrefab.transform.position.z), Quaternion.identity);
+				GameObject batRef = Instantiate(batPrefab, new Vector3 (batLineCenterPositionX, y - 0.5f, batPrefab.transform.position.z), Quaternion.identity);
 				batRef.transform.parent = this.gameObject.transform;
 
 				Bat batScript = batRef.GetComponent<Bat>();
@@ -980,7 +980,7 @@ public class GameController : MonoBehaviour
 		}
 		else if (lineNumber > 1 && rollCrusherBlockChance(lineLevelNumber, isNarrowPassage))
 		{
-			GameObject crusherBlockPrefabGameObject = (GameObject) Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
+			GameObject crusherBlockPrefabGameObject = Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
 			crusherBlockPrefabGameObject.transform.parent = this.gameObject.transform;
 			crusherBlockPrefabGameObject.GetComponent<CrusherBlock>().setBorders(borderLeftPositionX, borderRightPositionX);
 		}
@@ -1000,7 +1000,7 @@ public class GameController : MonoBehaviour
 				cannonPositionX = borderRightPositionX - 10;
 			}
 			
-			GameObject cannonGameObject = (GameObject) Instantiate(levelConfig.cannonPrefab, new Vector3 (cannonPositionX, y + 1, levelConfig.cannonPrefab.transform.position.z), Quaternion.identity);
+			GameObject cannonGameObject = Instantiate(levelConfig.cannonPrefab, new Vector3 (cannonPositionX, y + 1, levelConfig.cannonPrefab.transform.position.z), Quaternion.identity);
 			cannonGameObject.transform.localScale = new Vector3(direction, 1, 1);
 			cannonGameObject.transform.parent = this.gameObject.transform;
 			cannonGameObject.GetComponent<Cannon>().setDirection(direction, Random.Range(levelConfig.cannonSleepMin, levelConfig.cannonSleepMax));
@@ -1019,7 +1019,7 @@ public class GameController : MonoBehaviour
 				volcanoPositionX = borderRightPositionX - 11;
 			}
 
-			GameObject volcanoGameObject = (GameObject) Instantiate(levelConfig.volcanoPrefab, new Vector3 (volcanoPositionX, y + 0.7f, levelConfig.volcanoPrefab.transform.position.z), Quaternion.identity);
+			GameObject volcanoGameObject = Instantiate(levelConfig.volcanoPrefab, new Vector3 (volcanoPositionX, y + 0.7f, levelConfig.volcanoPrefab.transform.position.z), Quaternion.identity);
 			volcanoGameObject.transform.localScale = new Vector3(volcanoDirection, 1, 1);
 			volcanoGameObject.transform.parent = this.gameObject.transform;
 			float volcanoSleepTime = Random.Range(levelConfig.volcanoSleepMin, levelConfig.volcanoSleepMax);
@@ -1034,7 +1034,7 @@ public class GameController : MonoBehaviour
 				float scoreMarkPositionX = lineStartX + (narrowestPassageStart * 6);
 				scoreMarkPositionX += (lineStartX + (narrowestPassageEnd * 6) - scoreMarkPositionX) / 2;
 
-				GameObject scoreMarkObject = (GameObject) Instantiate(scoreMark, new Vector3(scoreMarkPositionX, scoreMarkY, scoreMark.transform.position.z), Quaternion.identity);
+				GameObject scoreMarkObject = Instantiate(scoreMark, new Vector3(scoreMarkPositionX, scoreMarkY, scoreMark.transform.position.z), Quaternion.identity);
 				scoreMarkObject.transform.parent = this.gameObject.transform;
 				scoreMarkObject.GetComponentInChildren<TextMesh>().text = lineNumber.ToString();
 			}
@@ -1063,7 +1063,7 @@ public class GameController : MonoBehaviour
 				highscoreLinePositionX = lineStartX + 5;
 			}
 
-			GameObject highscoreMarkerObject = Instantiate(highscoreLine, new Vector3(highscoreLinePositionX, y - 0.1f, highscoreLine.transform.position.z), Quaternion.identity) as GameObject;
+			GameObject highscoreMarkerObject = Instantiate(highscoreLine, new Vector3(highscoreLinePositionX, y - 0.1f, highscoreLine.transform.position.z), Quaternion.identity);
 			highscoreMarkerObject.GetComponent<HighscoreMark>().setText(score.GetFacebookProfile().GetName());
 		}
 
@@ -1081,11 +1081,11 @@ public class GameController : MonoBehaviour
 			GameObject newCheckpoint;
 			if (System.Array.Exists(TimeCheckpoint.mainCheckpointLines, element => element == lineNumber))
 			{
-				newCheckpoint = (GameObject) Instantiate(timeMainCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
+				newCheckpoint = Instantiate(timeMainCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
 			}
 			else
 			{
-				newCheckpoint = (GameObject) Instantiate(timeCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
+				newCheckpoint = Instantiate(timeCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
 			}
 
 			newCheckpoint.GetComponent<TimeCheckpoint>().setLine(lineNumber, lineTime);
@@ -1391,7 +1391,7 @@ public class GameController : MonoBehaviour
 
 	private void showDiamondFloatingText(string text, Vector3 position)
 	{
-		GameObject diamond = (GameObject) Instantiate(diamondFloatingTextPrefab, position, Quaternion.identity);
+		GameObject diamond = Instantiate(diamondFloatingTextPrefab, position, Quaternion.identity);
 		diamond.GetComponentInChildren<TextMesh>().text = text;
 	}
 

@@ -69,7 +69,7 @@ public class SquareController : MonoBehaviour
         Vector3 squareSpawnPosition = transform.position;
         squareSpawnPosition.y -= 0.1f;
         
-        GameObject squareSpriteGameObject = (GameObject)Instantiate(squareSpritePrefab, squareSpawnPosition, squareSpritePrefab.transform.rotation);
+        GameObject squareSpriteGameObject = Instantiate(squareSpritePrefab, squareSpawnPosition, squareSpritePrefab.transform.rotation);
 
         // Parenting makes the sprite follow the controller's Translate and boost moves.
         squareSpriteGameObject.transform.parent = transform;

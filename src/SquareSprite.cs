@@ -370,7 +370,7 @@ public class SquareSprite : MonoBehaviour
         // Only one helmet is worn at a time. A call while one is worn does nothing.
         if (!isWearingHelmet ())
         {
-            GameObject helmetInstance = (GameObject) Instantiate (shieldPrefab, helmetContainerGameObject.transform.position, helmetContainerGameObject.transform.rotation);
+            GameObject helmetInstance = Instantiate (shieldPrefab, helmetContainerGameObject.transform.position, helmetContainerGameObject.transform.rotation);
             helmetInstance.transform.parent = helmetContainerGameObject.transform;
 
             helmetController = helmetInstance.GetComponent<HelmetController>();
@@ -449,7 +449,7 @@ public class SquareSprite : MonoBehaviour
             Destroy (trailController.gameObject);
         }
 
-        GameObject trailInstance = (GameObject) Instantiate (trailPrefab, trailContainerGameObject.transform.position, Quaternion.identity);
+        GameObject trailInstance = Instantiate (trailPrefab, trailContainerGameObject.transform.position, Quaternion.identity);
         trailInstance.transform.parent = trailContainerGameObject.transform;
 
         trailController = trailInstance.GetComponent<TrailController>();
