@@ -83,7 +83,7 @@ public class ContinueGameController : Popup {
 
             // Rounded up, so 4.2 seconds left shows 5. The bar fills from 1 down to 0.
             countdownText.text = ((int) Mathf.Ceil(counter)).ToString();
-            progressBar.fillAmount = counter / countdownValue; ;
+            progressBar.fillAmount = counter / countdownValue;
 
             // Running out of time acts like declining the offer.
             if (counter <= 0) {
