@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// This scripts draws frame / second on the top left corner of screen if the game was built with DEVELOPMENT doctor.
+/// This scripts draws frame / second on the top left corner of screen if the game was built with DEVELOPMENT build.
 /// </summary>
 public class FPSDisplay : MonoBehaviour {
 	
