@@ -980,9 +980,9 @@ public class GameController : MonoBehaviour
 		}
 		else if (lineNumber > 1 && rollCrusherBlockChance(lineLevelNumber, isNarrowPassage))
 		{
-			GameObject crusherBlockPrefabGameObject = Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
-			crusherBlockPrefabGameObject.transform.parent = this.gameObject.transform;
-			crusherBlockPrefabGameObject.GetComponent<CrusherBlock>().setBorders(borderLeftPositionX, borderRightPositionX);
+			GameObject crusherBlockGameObject = Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
+			crusherBlockGameObject.transform.parent = this.gameObject.transform;
+			crusherBlockGameObject.GetComponent<CrusherBlock>().setBorders(borderLeftPositionX, borderRightPositionX);
 		}
 		else if (lineNumber > 1 && rollCannonChance(lineLevelNumber, isNarrowPassage))
 		{
