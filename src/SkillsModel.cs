@@ -288,20 +288,17 @@ public class SkillsModel : MonoBehaviour
 
     public int getBoostDistance()
     {
-        SkillLevelDef skillDef = getCurrentLevelDef(Skills.Boost);
-        return skillDef.getIntValue();
+        return getCurrentLevelDef(Skills.Boost).getIntValue();
     }
     
     public float getZoomDuration()
     {
-        SkillLevelDef skillDef = getCurrentLevelDef(Skills.Zoom);
-        return skillDef.getFloatValue();
+        return getCurrentLevelDef(Skills.Zoom).getFloatValue();
     }
    
     public float getMagnetDuration()
     {
-        SkillLevelDef skillDef = getCurrentLevelDef(Skills.Magnet);
-        return skillDef.getFloatValue();
+        return getCurrentLevelDef(Skills.Magnet).getFloatValue();
     }
    
     public float getMagnetProbability()
@@ -318,8 +315,7 @@ public class SkillsModel : MonoBehaviour
 
     public float getDiamondRushDuration()
     {
-        SkillLevelDef skillDef = getCurrentLevelDef(Skills.GoldRush);
-        return skillDef.getFloatValue();
+        return getCurrentLevelDef(Skills.GoldRush).getFloatValue();
     }
 
     public float getBombProbability()
@@ -334,8 +330,7 @@ public class SkillsModel : MonoBehaviour
     
     public int getBombRange()
     {
-        SkillLevelDef skillDef = getCurrentLevelDef(Skills.Bomb);
-        return skillDef.getIntValue();
+        return getCurrentLevelDef(Skills.Bomb).getIntValue();
     }
 
     /// <summary>
