@@ -673,7 +673,7 @@ public class GameController : MonoBehaviour
 		{
 			do 
 			{
-				position = Random.Range(0, 4);
+				position = Random.Range(0, GameModel.BRICKS_PER_LINE);
 			} while (line[position] != GameModel.BRICK_NORMAL);
 		}
 
@@ -841,7 +841,7 @@ public class GameController : MonoBehaviour
 	{
 		Vector3 position = getBrickVector(lineNumber, brickPosition, prefab.transform.position.z);
 
-		GameObject pickup = (GameObject) Instantiate(prefab, position, Quaternion.identity);
+		GameObject pickup = Instantiate(prefab, position, Quaternion.identity);
 		pickup.transform.parent = this.gameObject.transform;
 	}
 
@@ -893,8 +893,8 @@ public class GameController : MonoBehaviour
 			line = buildLine(lineNumber, lineLevelNumber);
 		}
 
-		bool isOddLine = (lineNumber % 2) == 0;
-		float lineStartX = isOddLine ? -6 : -9;
+		bool isEvenLine = (lineNumber % 2) == 0;
+		float lineStartX = isEvenLine ? -6 : -9;
 
 		// Start begins at the last index and end at 0, so the first brick sets both. The span
 		// covers normal bricks, spikes and moving spikes. Example: bricks at 1 and 2 on an even
@@ -913,38 +913,38 @@ public class GameController : MonoBehaviour
 				narrowestPassageEnd = w;
 
 				GameObject block = brickSets[levelConfig.brickSetIndex].bricks[Random.Range(0, brickSets[levelConfig.brickSetIndex].bricks.Length)];
-				GameObject blockRef = (GameObject) Instantiate(block, new Vector3 (lineStartX + (w * 6) , y, block.transform.position.z), Quaternion.identity);
+				GameObject blockRef = Instantiate(block, new Vector3 (lineStartX + (w * 6) , y, block.transform.position.z), Quaternion.identity);
 				blockRef.transform.parent = this.gameObject.transform;
 			}
 
 			if (line[w] == GameModel.BRICK_SPIKE)
 			{
-				GameObject blockRef = (GameObject) Instantiate(spikesPrefab, new Vector3 (lineStartX + (w * 6) , y, spikesPrefab.transform.position.z), Quaternion.identity);
+				GameObject blockRef = Instantiate(spikesPrefab, new Vector3 (lineStartX + (w * 6) , y, spikesPrefab.transform.position.z), Quaternion.identity);
 				blockRef.transform.parent = this.gameObject.transform;
 			}
 
 			if (line[w] == GameModel.BRICK_MOVING_SPIKE)
 			{
-				GameObject blockRef = (GameObject) Instantiate(movingSpikesPrefab, new Vector3 (lineStartX + (w * 6) , y, movingSpikesPrefab.transform.position.z), Quaternion.identity);
+				GameObject blockRef = Instantiate(movingSpikesPrefab, new Vector3 (lineStartX + (w * 6) , y, movingSpikesPrefab.transform.position.z), Quaternion.identity);
 				blockRef.GetComponent<MovingSpikes>().setLineNumber(lineNumber);
 				blockRef.transform.parent = this.gameObject.transform;
 			}
 		}
 
-		GameObject rightBorderPrefab = borderSets[levelConfig.borderSetIndex].borders[Random.Range(0, borderSets[levelConfig.borderSetIndex].borders.Length)];
 		GameObject leftBorderPrefab = borderSets[levelConfig.borderSetIndex].borders[Random.Range(0, borderSets[levelConfig.borderSetIndex].borders.Length)];
+		GameObject rightBorderPrefab = borderSets[levelConfig.borderSetIndex].borders[Random.Range(0, borderSets[levelConfig.borderSetIndex].borders.Length)];
 
-		// The border held in borderRight* is the lower-x one, 20 units left of the first brick and
+		// The left border sits 20 units left of the first brick and
 		// no lower than -23.6. The other sits 20 units right of the last brick and no higher than
 		// 24.2. Example: even line, first brick 1 gives -6 - 20 + 6 = -20.
-		float borderRightPositionX = Mathf.Max(-23.6f, lineStartX - 20f + (narrowestPassageStart * 6));
-		float borderLeftPositionX = Mathf.Min(24.2f, lineStartX + 20f + (narrowestPassageEnd * 6));
+		float borderLeftPositionX = Mathf.Max(-23.6f, lineStartX - 20f + (narrowestPassageStart * 6));
+		float borderRightPositionX = Mathf.Min(24.2f, lineStartX + 20f + (narrowestPassageEnd * 6));
 
-		GameObject borderRightRef = (GameObject) Instantiate(rightBorderPrefab, new Vector3 (borderRightPositionX, y, rightBorderPrefab.transform.position.z), Quaternion.identity);
-		borderRightRef.transform.parent = this.gameObject.transform;
-
-		GameObject borderLeftRef = (GameObject) Instantiate(leftBorderPrefab, new Vector3 (borderLeftPositionX, y, leftBorderPrefab.transform.position.z), Quaternion.identity);
+		GameObject borderLeftRef = Instantiate(leftBorderPrefab, new Vector3 (borderLeftPositionX, y, leftBorderPrefab.transform.position.z), Quaternion.identity);
 		borderLeftRef.transform.parent = this.gameObject.transform;
+
+		GameObject borderRightRef = Instantiate(rightBorderPrefab, new Vector3 (borderRightPositionX, y, rightBorderPrefab.transform.position.z), Quaternion.identity);
+		borderRightRef.transform.parent = this.gameObject.transform;
 
 
 		//Generate Floater
@@ -955,7 +955,7 @@ public class GameController : MonoBehaviour
 			GameObject floaterPrefab = levelConfig.floaterPrefab[Random.Range(0, levelConfig.floaterPrefab.Length)];
 			float floaterPositionX = Random.Range(lineStartX + (narrowestPassageStart * 6) + 1, lineStartX + (narrowestPassageEnd * 6) - 1);
 
-			GameObject floaterRef = (GameObject) Instantiate(floaterPrefab, new Vector3 (floaterPositionX, y + 1.5f, floaterPrefab.transform.position.z), Quaternion.identity);
+			GameObject floaterRef = Instantiate(floaterPrefab, new Vector3 (floaterPositionX, y + 1.5f, floaterPrefab.transform.position.z), Quaternion.identity);
 			floaterRef.transform.parent = this.gameObject.transform;
 
 		}
@@ -969,7 +969,7 @@ public class GameController : MonoBehaviour
 			for(int batCount = 0; batCount < levelConfig.batsCount; batCount++)
 			{
 				GameObject batPrefab = levelConfig.batPrefab;
-				GameObject batRef = (GameObject) Instantiate(batPrefab, new Vector3 (batLineCenterPositionX, y - 0.5f, batPrefab.transform.position.z), Quaternion.identity);
+				GameObject batRef = Instantiate(batPrefab, new Vector3 (batLineCenterPositionX, y - 0.5f, batPrefab.transform.position.z), Quaternion.identity);
 				batRef.transform.parent = this.gameObject.transform;
 
 				Bat batScript = batRef.GetComponent<Bat>();
@@ -980,9 +980,9 @@ public class GameController : MonoBehaviour
 		}
 		else if (lineNumber > 1 && rollCrusherBlockChance(lineLevelNumber, isNarrowPassage))
 		{
-			GameObject crusherBlockPrefabGameObject = (GameObject) Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
-			crusherBlockPrefabGameObject.transform.parent = this.gameObject.transform;
-			crusherBlockPrefabGameObject.GetComponent<CrusherBlock>().setBorders(borderRightPositionX, borderLeftPositionX);
+			GameObject crusherBlockGameObject = Instantiate(levelConfig.crusherBlockPrefab, new Vector3 (0f, y + 1, levelConfig.crusherBlockPrefab.transform.position.z), Quaternion.identity);
+			crusherBlockGameObject.transform.parent = this.gameObject.transform;
+			crusherBlockGameObject.GetComponent<CrusherBlock>().setBorders(borderLeftPositionX, borderRightPositionX);
 		}
 		else if (lineNumber > 1 && rollCannonChance(lineLevelNumber, isNarrowPassage))
 		{
@@ -993,34 +993,34 @@ public class GameController : MonoBehaviour
 			float cannonPositionX;
 			if (direction == 1)
 			{
-				cannonPositionX = borderRightPositionX + 10;
+				cannonPositionX = borderLeftPositionX + 10;
 			}
 			else
 			{
-				cannonPositionX = borderLeftPositionX - 10;
+				cannonPositionX = borderRightPositionX - 10;
 			}
 			
-			GameObject cannonGameObject = (GameObject) Instantiate(levelConfig.cannonPrefab, new Vector3 (cannonPositionX, y + 1, levelConfig.cannonPrefab.transform.position.z), Quaternion.identity);
+			GameObject cannonGameObject = Instantiate(levelConfig.cannonPrefab, new Vector3 (cannonPositionX, y + 1, levelConfig.cannonPrefab.transform.position.z), Quaternion.identity);
 			cannonGameObject.transform.localScale = new Vector3(direction, 1, 1);
 			cannonGameObject.transform.parent = this.gameObject.transform;
 			cannonGameObject.GetComponent<Cannon>().setDirection(direction, Random.Range(levelConfig.cannonSleepMin, levelConfig.cannonSleepMax));
 		}
 		else if (lineNumber > 1 && rollVolcanoChance(lineLevelNumber, isNarrowPassage))
 		{
-			int camnonDirection = Random.Range(0, 2) == 0 ? -1 : 1;
+			int volcanoDirection = Random.Range(0, 2) == 0 ? -1 : 1;
 
 			float volcanoPositionX;
-			if (camnonDirection == 1)
+			if (volcanoDirection == 1)
 			{
-				volcanoPositionX = borderRightPositionX + 11;
+				volcanoPositionX = borderLeftPositionX + 11;
 			}
 			else
 			{
-				volcanoPositionX = borderLeftPositionX - 11;
+				volcanoPositionX = borderRightPositionX - 11;
 			}
 
-			GameObject volcanoGameObject = (GameObject) Instantiate(levelConfig.volcanoPrefab, new Vector3 (volcanoPositionX, y + 0.7f, levelConfig.volcanoPrefab.transform.position.z), Quaternion.identity);
-			volcanoGameObject.transform.localScale = new Vector3(camnonDirection, 1, 1);
+			GameObject volcanoGameObject = Instantiate(levelConfig.volcanoPrefab, new Vector3 (volcanoPositionX, y + 0.7f, levelConfig.volcanoPrefab.transform.position.z), Quaternion.identity);
+			volcanoGameObject.transform.localScale = new Vector3(volcanoDirection, 1, 1);
 			volcanoGameObject.transform.parent = this.gameObject.transform;
 			float volcanoSleepTime = Random.Range(levelConfig.volcanoSleepMin, levelConfig.volcanoSleepMax);
 			volcanoGameObject.GetComponent<Volcano>().setSleepTime(volcanoSleepTime);
@@ -1034,7 +1034,7 @@ public class GameController : MonoBehaviour
 				float scoreMarkPositionX = lineStartX + (narrowestPassageStart * 6);
 				scoreMarkPositionX += (lineStartX + (narrowestPassageEnd * 6) - scoreMarkPositionX) / 2;
 
-				GameObject scoreMarkObject = (GameObject) Instantiate(scoreMark, new Vector3(scoreMarkPositionX, scoreMarkY, scoreMark.transform.position.z), Quaternion.identity);
+				GameObject scoreMarkObject = Instantiate(scoreMark, new Vector3(scoreMarkPositionX, scoreMarkY, scoreMark.transform.position.z), Quaternion.identity);
 				scoreMarkObject.transform.parent = this.gameObject.transform;
 				scoreMarkObject.GetComponentInChildren<TextMesh>().text = lineNumber.ToString();
 			}
@@ -1063,8 +1063,8 @@ public class GameController : MonoBehaviour
 				highscoreLinePositionX = lineStartX + 5;
 			}
 
-			GameObject highscoreMarkerObject = Instantiate(highscoreLine, new Vector3(highscoreLinePositionX, y - 0.1f, highscoreLine.transform.position.z), Quaternion.identity) as GameObject;
-			highscoreMarkerObject.GetComponent<HighscoreMark>().setTest(score.GetFacebookProfile().GetName());
+			GameObject highscoreMarkerObject = Instantiate(highscoreLine, new Vector3(highscoreLinePositionX, y - 0.1f, highscoreLine.transform.position.z), Quaternion.identity);
+			highscoreMarkerObject.GetComponent<HighscoreMark>().setText(score.GetFacebookProfile().GetName());
 		}
 
 		if (GameModel.isTimeAttackGame() && lineNumber % GameModel.LINES_PER_CHECKPOINT == 0)
@@ -1081,11 +1081,11 @@ public class GameController : MonoBehaviour
 			GameObject newCheckpoint;
 			if (System.Array.Exists(TimeCheckpoint.mainCheckpointLines, element => element == lineNumber))
 			{
-				newCheckpoint = (GameObject) Instantiate(timeMainCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
+				newCheckpoint = Instantiate(timeMainCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
 			}
 			else
 			{
-				newCheckpoint = (GameObject) Instantiate(timeCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
+				newCheckpoint = Instantiate(timeCheckpointLinePrefab, new Vector3(timeCheckpointLinePositionX, timeCheckpointLineY, timeCheckpointLinePrefab.transform.position.z), Quaternion.identity);
 			}
 
 			newCheckpoint.GetComponent<TimeCheckpoint>().setLine(lineNumber, lineTime);
@@ -1108,7 +1108,7 @@ public class GameController : MonoBehaviour
 		GameModel.shuffleArray(emptyBricks);
 
 		// Entries with no brick stay at the enum default, none.
-		Pickups[] pickups = new Pickups[4];
+		Pickups[] pickups = new Pickups[GameModel.BRICKS_PER_LINE];
 
 		foreach (int position in emptyBricks)
 		{
@@ -1391,7 +1391,7 @@ public class GameController : MonoBehaviour
 
 	private void showDiamondFloatingText(string text, Vector3 position)
 	{
-		GameObject diamond = (GameObject) Instantiate(diamondFloatingTextPrefab, position, Quaternion.identity);
+		GameObject diamond = Instantiate(diamondFloatingTextPrefab, position, Quaternion.identity);
 		diamond.GetComponentInChildren<TextMesh>().text = text;
 	}
 
@@ -2130,8 +2130,7 @@ public class GameController : MonoBehaviour
 			FacebookController.i.InitFacebook();
 		}
 
-		// -1 is SleepTimeout.NeverSleep.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		GetComponent<Fading>().BeginFade(-1, 1);
 	}
 
